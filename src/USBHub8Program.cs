@@ -24,12 +24,12 @@ namespace LORREVEX
             OptionsType = typeof(USBHub8OptionsData);
             MainFormType = typeof(USBHub8MainForm);
 
-            // Inside LORREVEX, bare Presets names the namespace, hence Presets.Presets.
-            AddPreset("Default", Presets.Presets.Default);
+            // Inside a Program, bare Presets names the inherited preset list, hence the full name.
+            AddPreset("Default", LORREVEX.Presets.Presets.Default);
             AddPresetSpace();
-            AddPreset("Config", Presets.Presets.Config);
+            AddPreset("Config", LORREVEX.Presets.Presets.Config);
             AddPresetSpace();
-            AddPreset("Empty", Presets.Presets.Empty);
+            AddPreset("Empty", LORREVEX.Presets.Presets.Empty);
         }
     }
 }

@@ -110,5 +110,29 @@ namespace LORREVEX.Properties
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
+
+        internal static string FileNotFoundMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("FileNotFoundMessage", resourceCulture);
+            }
+        }
+
+        internal static string FilterFileBTL
+        {
+            get
+            {
+                return ResourceManager.GetString("FilterFileBTL", resourceCulture);
+            }
+        }
+
+        internal static string NoFileNameMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("NoFileNameMessage", resourceCulture);
+            }
+        }
     }
 }

@@ -2,8 +2,6 @@ using System.Windows.Forms;
 
 using LORREVEX.Framework;
 using LORREVEX.Framework.Options;
-using LORREVEX.Core.Dev;
-using LORREVEX.Core.Dev.Interface;
 
 namespace LORREVEX.Framework.Forms
 {

@@ -6,7 +6,7 @@ using System.Text;
 using System.Management;
 using System.Windows.Forms;
 using LORREVEX.Framework.Options;
-using LORREVEX.Framework.WinFormsUI.Docking;
+using WeifenLuo.WinFormsUI.Docking;
 using System.Drawing;
 
 namespace LORREVEX.Framework.Forms

@@ -6,14 +6,8 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Xml.Serialization;
-using LORREVEX.Framework.Address;
-using LORREVEX.Framework.Attributes;
 using LORREVEX.Framework.Logger;
-using LORREVEX.Framework.Modules;
 using LORREVEX.Framework.Options;
-using LORREVEX.Framework.Task;
-using LORREVEX.Framework.Toolmonitor;
-using LORREVEX.Framework.Utils;
 
 namespace LORREVEX.Framework.Forms
 {

@@ -7,18 +7,13 @@ namespace LORREVEX.Framework.Forms
     using System.Reflection;
     using System.Windows.Forms;
     using LORREVEX.Framework.Controls;
-    using LORREVEX.Framework.Data;
-    using LORREVEX.Framework.Drivers.Abstract;
     using LORREVEX.Framework.Interface;
     using LORREVEX.Framework.Logger;
     using LORREVEX.Framework.Options;
-    using LORREVEX.Framework.WinFormsUI.Docking;
-    using AcroPDFLib;
+    using WeifenLuo.WinFormsUI.Docking;
     using Console=System.Console;
     using Exception=System.Exception;
-    using TraceBoxCell=LORREVEX.Framework.Controls.TraceBoxCell;
     using TraceBoxMessage=LORREVEX.Framework.Controls.TraceBoxMessage;
-    using TraceBoxRow=LORREVEX.Framework.Controls.TraceBoxRow;
 
     public partial class MainForm : LORREVEXForm
     {

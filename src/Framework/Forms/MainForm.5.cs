@@ -13,7 +13,7 @@ using System.Xml.Serialization;
 using LORREVEX.Framework.Interface;
 using System.Diagnostics;
 using LORREVEX.Framework.Options;
-using LORREVEX.Framework.WinFormsUI.Docking;
+using WeifenLuo.WinFormsUI.Docking;
 using Microsoft.Win32;
 using System.Xml;
 

@@ -1,7 +1,7 @@
 using LORREVEX.Framework.Interface;
 using LORREVEX.Framework.Logger;
 using LORREVEX.Framework.Options;
-using LORREVEX.Framework.WinFormsUI.Docking;
+using WeifenLuo.WinFormsUI.Docking;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
