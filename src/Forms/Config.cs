@@ -419,24 +419,22 @@ namespace LORREVEX.Forms
 					if (reply != "ok")
 						throw new Exception("Invalid set host alarm response: " + reply);
 
+					// Only USB3 hubs have a current limit, as in Read.
 					for (int i = 0; i < 8; i++)
 					{
-						// Port and index are appended as single digits, e.g. port 3 in mode 2
-						// gives "DC32". Port mode is written only for USB3 hubs, though Read loads
-						// it for every hub type.
-						reply = communication.PortWrite(TraceLevel.Normal, string.Empty, "DC" + i + chargingPort[i].SelectedIndex, "Set port charging mode", 0, string.Empty);
+						reply = communication.PortWrite(TraceLevel.Normal, string.Empty, "DL" + i + currentLimit[i].SelectedIndex, "Set current limt port " + i, 0, string.Empty);
 						if (reply != "ok")
-							throw new Exception("Invalid set port charging mode response: " + reply);
+							throw new Exception("Invalid set current limit response: " + reply);
 					}
 				}
 
-				// Sent for every hub type. On hubs other than USB3, Read leaves index 0 selected,
-				// so that value is what gets written.
 				for (int i = 0; i < 8; i++)
 				{
-					reply = communication.PortWrite(TraceLevel.Normal, string.Empty, "DL" + i + currentLimit[i].SelectedIndex, "Set current limt port " + i, 0, string.Empty);
+					// Port and index are appended as single digits, e.g. port 3 in mode 2 gives
+					// "DC32".
+					reply = communication.PortWrite(TraceLevel.Normal, string.Empty, "DC" + i + chargingPort[i].SelectedIndex, "Set port charging mode", 0, string.Empty);
 					if (reply != "ok")
-						throw new Exception("Invalid set current limit response: " + reply);
+						throw new Exception("Invalid set port charging mode response: " + reply);
 				}
 
 				int usbExceptionPorts = 0;

@@ -70,13 +70,13 @@ namespace LORREVEX.Forms
       analogInputControls[7].Comment = usbHub8LineOptions.Comment7;
 
       // Resizing is tied to comment visibility, the same as in the comment menu handler.
-      lorrevexTablePanel.Sizable = usbHub8LineOptions.MultiplexerCommentVisible;
+      lorrevexTablePanel.Sizable = usbHub8LineOptions.CurrentCommentVisible;
       lorrevexTablePanel.RowsCount = usbHub8LineOptions.RowsCount;
       // The menu items start checked from the designer. Setting Checked runs the CheckStateChanged
       // handlers only when this value differs, which applies the visibility and writes it back to
       // the options.
-      indexVisibleToolStripMenuItem.Checked = usbHub8LineOptions.MultiplexerIndexVisible;
-      commentVisibleToolStripMenuItem.Checked = usbHub8LineOptions.MultiplexerCommentVisible;
+      indexVisibleToolStripMenuItem.Checked = usbHub8LineOptions.CurrentIndexVisible;
+      commentVisibleToolStripMenuItem.Checked = usbHub8LineOptions.CurrentCommentVisible;
     }
 
     private void CommunicationOnOnUserWrite(object sender, EventArgs e)
@@ -198,10 +198,9 @@ namespace LORREVEX.Forms
       for (int index = 0; index < 8; index++)
       {
         string reply = communication.PortWrite(traceLevel, string.Empty, "RI" + index, "Read current", 0, string.Empty);
-        // The reply is hex, and integer division drops tenths. For example "1F7" gives 503 / 10 =
-        // 50, so the "0.0" format always shows .0. A non-hex reply throws and ends the loop, and
-        // later ports keep their old values.
-        uint value = Convert.ToUInt32(reply, 16) / 10;
+        // The reply is hex in tenths of mA, e.g. "1F7" gives 50.3. A non-hex reply throws and ends
+        // the loop, and later ports keep their old values.
+        double value = Convert.ToUInt32(reply, 16) / 10.0;
         var analogInputControl = analogInputControls[index];
         analogInputControl.Value = value;
         analogInputControl.Enabled = true;

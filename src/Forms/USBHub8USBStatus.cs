@@ -85,7 +85,7 @@ namespace LORREVEX.Forms
             digitalIoControls[6].Comment = usbHub8LineOptions.Comment6;
             digitalIoControls[7].Comment = usbHub8LineOptions.Comment7;
 
-            lorrevexTablePanel.Sizable = usbHub8LineOptions.MultiplexerCommentVisible;
+            lorrevexTablePanel.Sizable = usbHub8LineOptions.USBStatusCommentVisible;
             lorrevexTablePanel.RowsCount = usbHub8LineOptions.RowsCount;
 
             // Assigning Checked raises CheckStateChanged only when it differs from the designer

@@ -169,9 +169,7 @@ namespace LORREVEX.Framework
 			mainForm.LoadDefaultPreset();
 			if (!HideOnStartup)
 			{
-				// Form.Show, not MainForm.Show: that one switches on drag docking, which the dock
-				// panel refuses on Mono (where it is off anyway).
-				((Form)mainForm).Show();
+				mainForm.Show();
 			}
 			Application.Run();
 		}

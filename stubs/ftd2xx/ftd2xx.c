@@ -9,7 +9,9 @@
  *   overcurrent=XX  hex mask of the ports in overcurrent, default 00
  *   standby=0|1     the hub is in standby and answers "off" to everything, default 0
  *   temperature=N   degrees C, default 25
- *   current=N       mA drawn by each powered port with a device attached, default 100
+ *   current=N.N     mA drawn by each powered port with a device attached, default 100.0
+ *   mute=0|1        the hub never answers (no reply line), default 0
+ *   refuse=CMD      the hub answers "error" to the commands that begin with CMD, default none
  *   version=X.Y     firmware version in the RV reply, default 1.0
  *
  * A description containing "3.0" makes a USB3 hub, any other a USB2 hub. Each hub keeps its state
@@ -41,7 +43,7 @@ typedef void *FT_HANDLE;
 #define FT_PURGE_RX 1
 #define FT_PURGE_TX 2
 
-#define MAX_HUBS 16
+#define MAX_HUBS 32
 #define BUFFER_SIZE 256
 
 struct hub {
@@ -49,8 +51,9 @@ struct hub {
 	char description[64];
 	int usb3;
 	/* given by USBHUB8_SIM */
-	int devices, overcurrent, standby, temperature, current;
+	int devices, overcurrent, standby, mute, temperature, current;
 	char version[16];
+	char refuse[8];
 	/* state */
 	int open, ports, mux;
 	unsigned readTimeout;
@@ -101,7 +104,7 @@ static void init(void)
 		}
 		memset(hub, 0, sizeof *hub);
 		hub->temperature = 25;
-		hub->current = 100;
+		hub->current = 1000; /* tenths of mA */
 		strcpy(hub->version, "1.0");
 		hub->storedPorts = 0xFF;
 		hub->detection = 0xFF;
@@ -125,7 +128,11 @@ static void init(void)
 			} else if (!strncmp(field, "temperature=", 12)) {
 				hub->temperature = atoi(field + 12);
 			} else if (!strncmp(field, "current=", 8)) {
-				hub->current = atoi(field + 8);
+				hub->current = (int) (atof(field + 8) * 10 + 0.5);
+			} else if (!strncmp(field, "mute=", 5)) {
+				hub->mute = atoi(field + 5);
+			} else if (!strncmp(field, "refuse=", 7)) {
+				copy(hub->refuse, sizeof hub->refuse, field + 7, strlen(field + 7));
 			} else if (!strncmp(field, "version=", 8)) {
 				copy(hub->version, sizeof hub->version, field + 8, strlen(field + 8));
 			}
@@ -194,6 +201,9 @@ static void answer(struct hub *hub, const char *command, char *reply)
 		return;
 	}
 	strcpy(reply, "error");
+	if (hub->refuse[0] && !strncmp(command, hub->refuse, strlen(hub->refuse))) {
+		return;
+	}
 	if (!strcmp(command, "RV")) {
 		sprintf(reply, "V%s USB %s HUB 8", hub->version, hub->usb3 ? "3.0" : "2.0");
 	} else if (!strcmp(command, "RP")) {
@@ -216,7 +226,7 @@ static void answer(struct hub *hub, const char *command, char *reply)
 		strcpy(reply, "ok");
 	} else if (!strncmp(command, "RI", 2) && hub->usb3 && (i = portIndex(command + 2, 0)) >= 0) {
 		/* tenths of mA */
-		sprintf(reply, "%X", (powered & hub->devices & (1 << i)) ? hub->current * 10 : 0);
+		sprintf(reply, "%X", (powered & hub->devices & (1 << i)) ? hub->current : 0);
 	} else if (!strcmp(command, "RT") && hub->usb3) {
 		sprintf(reply, "%02X", hub->temperature & 0xFF);
 	} else if (!strcmp(command, "STS") || !strcmp(command, "STR")) {
@@ -383,8 +393,11 @@ FT_STATUS FT_Write(FT_HANDLE handle, void *buffer, DWORD bytesToWrite, DWORD *by
 			char reply[BUFFER_SIZE];
 			size_t length;
 			hub->input[hub->inputLength] = 0;
-			answer(hub, hub->input, reply);
 			hub->inputLength = 0;
+			if (hub->mute) {
+				continue;
+			}
+			answer(hub, hub->input, reply);
 			strcat(reply, "\r");
 			length = strlen(reply);
 			if (hub->outputLength + length <= BUFFER_SIZE) {

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace LORREVEX.Framework.Forms
 {
@@ -18,12 +19,19 @@ namespace LORREVEX.Framework.Forms
 	public delegate int IntDelegate();
 
 	/// <summary>
-	/// Thrown when no card and not the main form answers to a virtual interface name.
+	/// Thrown when no card and not the main form answers to a virtual interface name. Serializable,
+	/// so that it reaches a remoting caller as itself.
 	/// </summary>
+	[Serializable]
 	public class NameNotDefinedException : Exception
 	{
 		public NameNotDefinedException(string message)
 			: base(message)
+		{
+		}
+
+		protected NameNotDefinedException(SerializationInfo info, StreamingContext context)
+			: base(info, context)
 		{
 		}
 	}

@@ -351,7 +351,7 @@ namespace LORREVEX.Framework.Forms
         {
             // Logging is marshalled to the UI thread too, because the logger may be bound to
             // controls.
-            InvokeIfRequired(new VoidDelegate(delegate { Logger.Log(GetType().ToString(), LogLevel.Error, e); }));
+            InvokeIfRequired(new VoidDelegate(delegate { Logger.Log(GetType().ToString(), LogLevel.Error, Logger.RemoveTargetInvocationException(e)); }));
         }
 
 
@@ -1649,7 +1649,12 @@ namespace LORREVEX.Framework.Forms
                 // Floating dock windows are separate top-level forms and would stay visible after
                 // the main form hides.
                 HideAllFlotingWindows();
-                ShowInTaskbar = false;
+                // On Mono a change of ShowInTaskbar recreates the window, which leaves it on
+                // screen and empties the dock panel; a hidden window is out of the task bar anyway.
+                if (!Win32Helper.IsRunningOnMono)
+                {
+                    ShowInTaskbar = false;
+                }
                 notifyIcon.Icon = Icon;
                 notifyIcon.Visible = true;
                 notifyIcon.BalloonTipTitle = AssemblyTitle;

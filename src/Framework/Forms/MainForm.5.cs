@@ -396,12 +396,12 @@ namespace LORREVEX.Framework.Forms
         }
 
         /// <summary>
-        /// End-user docking is allowed only when the form is not embedded. It is switched off
-        /// whenever the form is hidden.
+        /// End-user docking is allowed only when the form is not embedded, and never on Mono,
+        /// where the dock panel refuses it. It is switched off whenever the form is hidden.
         /// </summary>
         public new void Show()
         {
-            this.dockPanel.AllowEndUserDocking = !this.IsEmbedded;
+            this.dockPanel.AllowEndUserDocking = !this.IsEmbedded && !Win32Helper.IsRunningOnMono;
             base.Show();
         }
 

@@ -509,7 +509,8 @@ namespace LORREVEX.Framework.Forms
 			{
 				Trace.Hide();
 				Logger.LogMonitor.Hide();
-				InterfaceHelp.Hide();
+				if(InterfaceHelp!=null)
+					InterfaceHelp.Hide();
 			}
 			ScriptEngine.StartUp();
 			IsInitialized = true;

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using LORREVEX.Framework.Options;
+using LORREVEX.Framework.Visualization;
 
 namespace LORREVEX.Framework.Forms
 {
@@ -16,6 +19,8 @@ namespace LORREVEX.Framework.Forms
 		{
 			UserScreenOptions = userScreenOptions;
 			ShowInToolsMenu = true;
+			AutoScroll = true;
+			CreateControls();
 		}
 
 		/// <summary>
@@ -33,6 +38,77 @@ namespace LORREVEX.Framework.Forms
 		public void SetScriptEngine(ScriptEngine scriptEngine)
 		{
 			ScriptEngine = scriptEngine;
+		}
+
+		/// <summary>
+		/// Replaces the screen's controls by new ones made from UserScreenOptions.UserControls
+		/// (the designer calls it after each change). An entry whose type is not found is logged
+		/// and left out.
+		/// </summary>
+		public void CreateControls()
+		{
+			while (Controls.Count > 0)
+			{
+				Controls[0].Dispose();
+			}
+			foreach (UserScreenControlOptions userControl in UserScreenOptions.UserControls)
+			{
+				Control control = CreateControl(userControl);
+				if (control == null)
+				{
+					Logger.Log(GetType().ToString(), LogLevel.Warning, "Control type not found " + userControl.TypeName + " on user screen " + Text + ".");
+				}
+				else
+				{
+					Controls.Add(control);
+				}
+			}
+		}
+
+		/// <summary>
+		/// A new control as the entry describes it, or null when its type is not found. A
+		/// DigitalIoControlEx becomes a switch (an output); the name is shown as its comment or text.
+		/// </summary>
+		public static Control CreateControl(UserScreenControlOptions userControl)
+		{
+			Type type = FindType(userControl.TypeName);
+			if (type == null)
+			{
+				return null;
+			}
+			Control control = (Control)Activator.CreateInstance(type);
+			control.Name = userControl.Name;
+			control.Location = new Point(userControl.Location.X, userControl.Location.Y);
+			control.Size = new Size(userControl.Size.Width, userControl.Size.Height);
+			DigitalIoControlEx digitalIoControl = control as DigitalIoControlEx;
+			AnalogInputControl analogInputControl = control as AnalogInputControl;
+			if (digitalIoControl != null)
+			{
+				digitalIoControl.Output = true;
+				digitalIoControl.Comment = userControl.Name;
+			}
+			else if (analogInputControl != null)
+			{
+				analogInputControl.Comment = userControl.Name;
+			}
+			else
+			{
+				control.Text = userControl.Name;
+			}
+			return control;
+		}
+
+		static Type FindType(string typeName)
+		{
+			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				Type type = assembly.GetType(typeName);
+				if (type != null)
+				{
+					return type;
+				}
+			}
+			return null;
 		}
 
 		/// <summary>
