@@ -80,7 +80,7 @@ namespace LORREVEX.Tests
                 mainForm.SavePreset(project, true);
                 mainForm.LoadPresetFromFile(project, true);
 
-                Control reloadedSwitch = mainForm.GetUserScreenControl("UserScreen 1", "digitalIoControlEx1");
+                Control reloadedSwitch = mainForm.Interface.GetUserScreenControl("UserScreen 1", "digitalIoControlEx1");
                 Assert.IsType<DigitalIoControlEx>(reloadedSwitch);
                 Assert.Equal(new System.Drawing.Point(50, 30), reloadedSwitch.Location);
                 Assert.IsType<AnalogInputControl>(mainForm.GetUserScreenControl("UserScreen 1", "analogInputControl1"));

@@ -569,6 +569,7 @@ namespace LORREVEX.Framework.Forms
 						}
 					}
 				}
+				RemotingInterface.MainForm = this;
 				try
 				{
 					RemotingConfiguration.RegisterWellKnownServiceType(typeof(RemotingInterface), "RemotingInterface", WellKnownObjectMode.Singleton);

@@ -39,8 +39,6 @@ namespace LORREVEX.Framework.Forms
 			{
 				mainForm.Interface = (LORREVEX.Framework.Interface.Interface)Activator.CreateInstance(interfaceType, mainForm);
 			}
-			// Remote calls from other programs reach this main form.
-			RemotingInterface.MainForm = mainForm;
 
 			scriptType = mainForm.Program.ScriptType ?? typeof(LORREVEX.Framework.Interface.Script);
 			RegisterNamespace("System");

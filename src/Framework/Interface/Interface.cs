@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Windows.Forms;
 using LORREVEX.Framework.Forms;
 using LORREVEX.Framework.Options;
 
@@ -185,6 +186,18 @@ namespace LORREVEX.Framework.Interface
 		public string GetSetupWithoutLayout()
 		{
 			return MainForm.SafeStringInvoke(new StringDelegate(() => MainForm.GetSetupWithoutLayout()));
+		}
+		#endregion
+
+		#region User screens
+		/// <summary>
+		/// A control of a user screen, found by the screen's default or card name.
+		/// </summary>
+		public Control GetUserScreenControl(string userScreen, string controlName)
+		{
+			Control control = null;
+			MainForm.SafeVoidInvoke(new VoidDelegate(() => control = MainForm.GetUserScreenControl(userScreen, controlName)));
+			return control;
 		}
 		#endregion
 
