@@ -51,13 +51,7 @@ namespace LORREVEX.Framework.WinFormsUI.Docking
 
 			if (!close.IsEmpty)
 			{
-				bool enabled = DockPane.ActiveContent.DockHandler.CloseButton;
-				using (Pen pen = new Pen(enabled ? fore : SystemColors.GrayText, 2))
-				{
-					close.Inflate(-close.Width / 4, -close.Height / 4);
-					e.Graphics.DrawLine(pen, close.Left, close.Top, close.Right, close.Bottom);
-					e.Graphics.DrawLine(pen, close.Left, close.Bottom, close.Right, close.Top);
-				}
+				PlainTheme.DrawCloseButton(e.Graphics, close, DockPane.ActiveContent.DockHandler.CloseButton ? fore : SystemColors.GrayText);
 			}
 		}
 

@@ -27,6 +27,19 @@ namespace LORREVEX.Framework.WinFormsUI.Docking
 			Extender.PanelIndicatorFactory = new DragDockingFactory();
 		}
 
+		/// <summary>
+		/// Draws the close button of a caption or tab strip: a cross in the given colour.
+		/// </summary>
+		internal static void DrawCloseButton(Graphics graphics, Rectangle close, Color color)
+		{
+			using (Pen pen = new Pen(color, 2))
+			{
+				close.Inflate(-close.Width / 4, -close.Height / 4);
+				graphics.DrawLine(pen, close.Left, close.Top, close.Right, close.Bottom);
+				graphics.DrawLine(pen, close.Left, close.Bottom, close.Right, close.Top);
+			}
+		}
+
 		class CaptionFactory : DockPanelExtender.IDockPaneCaptionFactory
 		{
 			public DockPaneCaptionBase CreateDockPaneCaption(DockPane pane)
