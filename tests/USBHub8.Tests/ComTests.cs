@@ -89,6 +89,9 @@ namespace LORREVEX.Tests
                     }
                 }
             };
+            // A main window that an earlier test closed has left the end of a message loop on this
+            // thread, which would end Main's loop at once.
+            Application.DoEvents();
             Application.Idle += idle;
             try
             {
@@ -104,6 +107,7 @@ namespace LORREVEX.Tests
         [Fact]
         public void MainRegistersOnlyWithASingleSwitchAndStartsTheComServerOnlyOnExactEmbedding()
         {
+            Compiler.Unregister(path);
             try
             {
                 Assert.Equal(new[] { "main" }, RunMain("-r", "-x"));

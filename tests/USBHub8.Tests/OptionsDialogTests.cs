@@ -112,6 +112,9 @@ namespace LORREVEX.Tests
                     (ok ? dialog.AcceptButton : dialog.CancelButton).PerformClick();
                 }
             };
+            // A main window that an earlier test closed has left the end of a message loop on this
+            // thread, which would end the dialog's loop at once.
+            Application.DoEvents();
             Application.Idle += idle;
             ToolStripMenuItem setup = mainForm.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(item => item.Text == "&Setup");
             setup.DropDownItems.OfType<ToolStripMenuItem>().Single(item => item.Text == "&Options...").PerformClick();
@@ -131,11 +134,14 @@ namespace LORREVEX.Tests
         }
 
         /// <summary>
-        /// The control of that name on the dialog's n-th page of type T.
+        /// The control of that name on the dialog's n-th page of type T, which is shown first, as
+        /// when a user selects its node.
         /// </summary>
         private static Control Page<T>(OptionsDialog dialog, int n, string name)
         {
-            return dialog.GetOptionBaseControl().OfType<T>().Cast<Control>().ElementAt(n).Controls[name];
+            OptionsControl page = dialog.GetOptionBaseControl().OfType<T>().Cast<OptionsControl>().ElementAt(n);
+            page.TreeNode.TreeView.SelectedNode = page.TreeNode;
+            return page.Controls[name];
         }
 
         private static string[] ViewMenu(USBHub8MainForm mainForm)

@@ -6,6 +6,8 @@ using System.Linq;
 using System.Windows.Forms;
 using LORREVEX.Forms;
 using LORREVEX.Framework.Forms;
+using LORREVEX.Framework.Options;
+using LORREVEX.Options;
 using Xunit;
 
 namespace LORREVEX.Tests
@@ -87,6 +89,9 @@ namespace LORREVEX.Tests
             {
                 Editor(mainForm).Text = SwitchPort1;
                 mainForm.ScriptEngine.Controls.OfType<CheckBox>().Single().Checked = true;
+                ScriptEngineOptions setup = ((USBHub8OptionsData)OptionsBase.LoadFromString(mainForm.GetSetup(), typeof(USBHub8OptionsData))).ScriptEngineOptions;
+                Assert.Equal(SwitchPort1, setup.Script);
+                Assert.True(setup.RunAtStartUp);
                 mainForm.SavePreset(file, false);
 
                 mainForm.LoadPresetFromFile(file, false);

@@ -28,6 +28,12 @@ namespace LORREVEX.Tests
             {
                 USBHub8USBStatus view = Poll<USBHub8USBStatus>(mainForm);
                 DigitalIoControlEx[] ports = Field<DigitalIoControlEx[]>(view, "digitalIoControls");
+                // Without comments each port is a fixed column: the last ones are scrolled to.
+                Field<ToolStripMenuItem>(view, "commentVisibleToolStripMenuItem").PerformClick();
+                LORREVEXTablePanel panel = Field<LORREVEXTablePanel>(view, "lorrevexTablePanel");
+                Assert.False(panel.ClientRectangle.Contains(ports[7].Bounds));
+                panel.ScrollControlIntoView(ports[7]);
+                Assert.True(panel.ClientRectangle.Contains(ports[7].Bounds));
 
                 foreach (int port in new[] { 4, 6, 7, 8 })
                 {

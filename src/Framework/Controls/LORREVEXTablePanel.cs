@@ -26,6 +26,14 @@ namespace LORREVEX.Framework.Controls
 		int rowSpace;
 		bool sizable = true;
 
+		/// <summary>
+		/// The panel scrolls when its columns are wider, or its rows higher, than it is.
+		/// </summary>
+		public LORREVEXTablePanel()
+		{
+			AutoScroll = true;
+		}
+
 		public int BlockSize
 		{
 			get { return blockSize; }
@@ -136,7 +144,7 @@ namespace LORREVEX.Framework.Controls
 				Controls[i].SetBounds(x + AutoScrollPosition.X, y + AutoScrollPosition.Y, width, rowHeight);
 			}
 
-			ResumeLayout(false);
+			ResumeLayout();
 		}
 
 		/// <summary>

@@ -210,6 +210,15 @@ namespace LORREVEX.Framework.Forms
 		}
 
 		/// <summary>
+		/// MainForm asks every window for its state (for the setup, the options dialog and the
+		/// check for changes): the editor's script and the start-up choice go into the options.
+		/// </summary>
+		public override void UpdateOptions(bool withLayout)
+		{
+			OnPresetSave();
+		}
+
+		/// <summary>
 		/// The project is dropped: a running script is stopped first.
 		/// </summary>
 		public override void Deinitialize()
