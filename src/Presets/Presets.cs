@@ -62,13 +62,46 @@ namespace LORREVEX.Presets
 </USBHub8OptionsData>";
 
     /// <summary>
+    /// What both layouts share: the dock panel's header, and from its dock windows (the
+    /// communication's below the documents) to the layout's end.
+    /// </summary>
+    const string DockPanelHead = @"
+    <DockContent>&lt;!--DockPanel configuration file. Author: Weifen Luo, all rights reserved.--&gt;
+&lt;!--!!! AUTOMATICALLY GENERATED FILE. DO NOT MODIFY !!!--&gt;
+&lt;DockPanel FormatVersion=""1.0"" DockLeftPortion=""0.25"" DockRightPortion=""0.25"" DockTopPortion=""0.25"" DockBottomPortion=""0.25""&gt;";
+
+    const string DockPanelTail = @"  &lt;/Panes&gt;
+  &lt;DockWindows&gt;
+    &lt;DockWindow ID=""0"" DockState=""Document"" ZOrderIndex=""1""&gt;
+      &lt;NestedPanes Count=""1""&gt;
+        &lt;Pane ID=""0"" RefID=""0"" PrevPane=""-1"" Alignment=""Right"" Proportion=""0.5"" /&gt;
+      &lt;/NestedPanes&gt;
+    &lt;/DockWindow&gt;
+    &lt;DockWindow ID=""1"" DockState=""DockLeft"" ZOrderIndex=""3""&gt;
+      &lt;NestedPanes Count=""0"" /&gt;
+    &lt;/DockWindow&gt;
+    &lt;DockWindow ID=""2"" DockState=""DockRight"" ZOrderIndex=""4""&gt;
+      &lt;NestedPanes Count=""0"" /&gt;
+    &lt;/DockWindow&gt;
+    &lt;DockWindow ID=""3"" DockState=""DockTop"" ZOrderIndex=""5""&gt;
+      &lt;NestedPanes Count=""0"" /&gt;
+    &lt;/DockWindow&gt;
+    &lt;DockWindow ID=""4"" DockState=""DockBottom"" ZOrderIndex=""6""&gt;
+      &lt;NestedPanes Count=""1""&gt;
+        &lt;Pane ID=""0"" RefID=""1"" PrevPane=""-1"" Alignment=""Right"" Proportion=""0.5"" /&gt;
+      &lt;/NestedPanes&gt;
+    &lt;/DockWindow&gt;
+  &lt;/DockWindows&gt;
+  &lt;FloatWindows Count=""0"" /&gt;
+&lt;/DockPanel&gt;</DockContent>
+  </MainFormLayout>
+";
+
+    /// <summary>
     /// The hub's usb status, multiplexer, current and temperature views as document tabs, its
     /// communication docked below.
     /// </summary>
-    public const string Default = Head + @"
-    <DockContent>&lt;!--DockPanel configuration file. Author: Weifen Luo, all rights reserved.--&gt;
-&lt;!--!!! AUTOMATICALLY GENERATED FILE. DO NOT MODIFY !!!--&gt;
-&lt;DockPanel FormatVersion=""1.0"" DockLeftPortion=""0.25"" DockRightPortion=""0.25"" DockTopPortion=""0.25"" DockBottomPortion=""0.25""&gt;
+    public const string Default = Head + DockPanelHead + @"
   &lt;Contents Count=""5""&gt;
     &lt;Content ID=""0"" PersistString=""USBHub1USBStatus"" AutoHidePortion=""0.25"" IsHidden=""False"" IsFloat=""False"" /&gt;
     &lt;Content ID=""1"" PersistString=""USBHub1Multiplexer"" AutoHidePortion=""0.25"" IsHidden=""False"" IsFloat=""False"" /&gt;
@@ -90,40 +123,12 @@ namespace LORREVEX.Presets
         &lt;Content ID=""0"" RefID=""4"" /&gt;
       &lt;/Contents&gt;
     &lt;/Pane&gt;
-  &lt;/Panes&gt;
-  &lt;DockWindows&gt;
-    &lt;DockWindow ID=""0"" DockState=""Document"" ZOrderIndex=""1""&gt;
-      &lt;NestedPanes Count=""1""&gt;
-        &lt;Pane ID=""0"" RefID=""0"" PrevPane=""-1"" Alignment=""Right"" Proportion=""0.5"" /&gt;
-      &lt;/NestedPanes&gt;
-    &lt;/DockWindow&gt;
-    &lt;DockWindow ID=""1"" DockState=""DockLeft"" ZOrderIndex=""3""&gt;
-      &lt;NestedPanes Count=""0"" /&gt;
-    &lt;/DockWindow&gt;
-    &lt;DockWindow ID=""2"" DockState=""DockRight"" ZOrderIndex=""4""&gt;
-      &lt;NestedPanes Count=""0"" /&gt;
-    &lt;/DockWindow&gt;
-    &lt;DockWindow ID=""3"" DockState=""DockTop"" ZOrderIndex=""5""&gt;
-      &lt;NestedPanes Count=""0"" /&gt;
-    &lt;/DockWindow&gt;
-    &lt;DockWindow ID=""4"" DockState=""DockBottom"" ZOrderIndex=""6""&gt;
-      &lt;NestedPanes Count=""1""&gt;
-        &lt;Pane ID=""0"" RefID=""1"" PrevPane=""-1"" Alignment=""Right"" Proportion=""0.5"" /&gt;
-      &lt;/NestedPanes&gt;
-    &lt;/DockWindow&gt;
-  &lt;/DockWindows&gt;
-  &lt;FloatWindows Count=""0"" /&gt;
-&lt;/DockPanel&gt;</DockContent>
-  </MainFormLayout>
-" + Hubs;
+" + DockPanelTail + Hubs;
 
     /// <summary>
     /// The hub's config view as a document, its communication docked below.
     /// </summary>
-    public const string Config = Head + @"
-    <DockContent>&lt;!--DockPanel configuration file. Author: Weifen Luo, all rights reserved.--&gt;
-&lt;!--!!! AUTOMATICALLY GENERATED FILE. DO NOT MODIFY !!!--&gt;
-&lt;DockPanel FormatVersion=""1.0"" DockLeftPortion=""0.25"" DockRightPortion=""0.25"" DockTopPortion=""0.25"" DockBottomPortion=""0.25""&gt;
+    public const string Config = Head + DockPanelHead + @"
   &lt;Contents Count=""2""&gt;
     &lt;Content ID=""0"" PersistString=""USBHub1Config"" AutoHidePortion=""0.25"" IsHidden=""False"" IsFloat=""False"" /&gt;
     &lt;Content ID=""1"" PersistString=""USBHub0"" AutoHidePortion=""0.25"" IsHidden=""False"" IsFloat=""False"" /&gt;
@@ -139,32 +144,7 @@ namespace LORREVEX.Presets
         &lt;Content ID=""0"" RefID=""1"" /&gt;
       &lt;/Contents&gt;
     &lt;/Pane&gt;
-  &lt;/Panes&gt;
-  &lt;DockWindows&gt;
-    &lt;DockWindow ID=""0"" DockState=""Document"" ZOrderIndex=""1""&gt;
-      &lt;NestedPanes Count=""1""&gt;
-        &lt;Pane ID=""0"" RefID=""0"" PrevPane=""-1"" Alignment=""Right"" Proportion=""0.5"" /&gt;
-      &lt;/NestedPanes&gt;
-    &lt;/DockWindow&gt;
-    &lt;DockWindow ID=""1"" DockState=""DockLeft"" ZOrderIndex=""3""&gt;
-      &lt;NestedPanes Count=""0"" /&gt;
-    &lt;/DockWindow&gt;
-    &lt;DockWindow ID=""2"" DockState=""DockRight"" ZOrderIndex=""4""&gt;
-      &lt;NestedPanes Count=""0"" /&gt;
-    &lt;/DockWindow&gt;
-    &lt;DockWindow ID=""3"" DockState=""DockTop"" ZOrderIndex=""5""&gt;
-      &lt;NestedPanes Count=""0"" /&gt;
-    &lt;/DockWindow&gt;
-    &lt;DockWindow ID=""4"" DockState=""DockBottom"" ZOrderIndex=""6""&gt;
-      &lt;NestedPanes Count=""1""&gt;
-        &lt;Pane ID=""0"" RefID=""1"" PrevPane=""-1"" Alignment=""Right"" Proportion=""0.5"" /&gt;
-      &lt;/NestedPanes&gt;
-    &lt;/DockWindow&gt;
-  &lt;/DockWindows&gt;
-  &lt;FloatWindows Count=""0"" /&gt;
-&lt;/DockPanel&gt;</DockContent>
-  </MainFormLayout>
-" + Hubs;
+" + DockPanelTail + Hubs;
 
     /// <summary>
     /// The hub with nothing docked.
