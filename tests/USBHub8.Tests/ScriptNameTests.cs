@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using LORREVEX.Forms;
 using LORREVEX.Framework.Forms;
@@ -114,6 +116,16 @@ namespace LORREVEX.Tests
                 Assert.Throws<NameNotDefinedException>(() => mainForm.GetValue("//" + channel + "/Nope", false, "Test"));
                 ListView calls = mainForm.VirtualInterface.Controls.OfType<ListView>().Single();
                 Assert.Contains(calls.Items.Cast<ListViewItem>(), item => item.SubItems[1].Text == "Remoting" && item.SubItems[2].Text == "Temperature");
+
+                // A call from another instance that comes while this window idles in its message
+                // loop gets its error back, and does not wait for ever.
+                Task<double> call = Task.Run(() => ((RemotingInterface)Activator.GetObject(typeof(RemotingInterface), "ipc://" + channel + "/RemotingInterface")).GetValue("Nope"));
+                for (int i = 0; i < 500 && !call.IsCompleted; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(10);
+                }
+                Assert.IsType<NameNotDefinedException>(call.Exception?.InnerException);
             }
         }
     }

@@ -441,7 +441,7 @@ namespace LORREVEX.Framework.Forms
 				string tmp = string.Empty;
 				for (int i = 0; i < Math.Min(100, value.Length); i++)
 					if (value[i].IndexOfAny(new[] { ';', ' ' }) >= 0)
-						tmp += "\"" + value[i] + "; \"";
+						tmp += "\"" + value[i] + "\"; ";
 					else
 						tmp += value[i] + "; ";
 				if (value.Length > 100) tmp += "...";

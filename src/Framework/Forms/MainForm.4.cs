@@ -1093,8 +1093,8 @@ namespace LORREVEX.Framework.Forms
                             Size = new Size(width, height);
                         }
                     }
-                    // false keeps ShowMainMenu in the options, so the menu reappears on release
-                    // and the saved preset is not changed.
+                    // false keeps ShowMainMenu in the options, so the menu returns on release
+                    // only if it was shown, and the saved preset is not changed.
                     HideMainMenu(false);
                     contextMenuStrip.Enabled = false;
                     ContextMenuStrip = null;
@@ -1142,7 +1142,10 @@ namespace LORREVEX.Framework.Forms
                         Show();
                     }
                     ShowInTaskbar = showInTaskBar;
-                    ShowMainMenu();
+                    if (Options.MainFormLayout.ShowMainMenu)
+                    {
+                        ShowMainMenu();
+                    }
                     ContextMenuStrip = contextMenuStrip;
                     contextMenuStrip.Enabled = true;
                     dockPanel.AllowEndUserDocking = true;

@@ -634,7 +634,10 @@ namespace LORREVEX.Framework.Forms
             {
                 if (lvlName.SpecialName)
                 {
-                    this.GetValidVirtualInterfaceNames(lvlName.Name, validNames);
+                    if (this.GetValidVirtualInterfaceNames(lvlName.Name, validNames))
+                    {
+                        lvlName.Used = true;
+                    }
                 }
             }
 
@@ -967,7 +970,7 @@ namespace LORREVEX.Framework.Forms
         /// <summary>
         /// This is called from a remoting thread. It queues the delegate, asks the UI thread to
         /// drain the queue, and blocks with no timeout until the entry is processed. The result is
-        /// therefore always computed on the UI thread.
+        /// therefore always computed on the UI thread, and an exception thrown there is thrown here.
         /// </summary>
         public object RemotingInvoke(Delegate methode)
         {
@@ -980,6 +983,10 @@ namespace LORREVEX.Framework.Forms
             // thread that is itself blocked in Wait. Wait drains the same queue while it polls.
             this.BeginInvoke(new VoidDelegate(this.HandleRemotingInvokeList));
             entry.Event.WaitOne(-1, false);
+            if (entry.Exception != null)
+            {
+                throw entry.Exception;
+            }
             return entry.Result;
         }
 
@@ -1010,35 +1017,42 @@ namespace LORREVEX.Framework.Forms
                 {
                     Delegate delegateInstance = entry.Delegate;
                     Type delegateType = delegateInstance.GetType();
-                    // Only the delegate types listed here are run. An entry of any other type gets
-                    // its event set with a null result and is never invoked.
-                    if (delegateType == typeof(VoidDelegate))
+                    try
                     {
-                        ((VoidDelegate)delegateInstance)();
-                        entry.Result = null;
+                        // Only the delegate types listed here are run. An entry of any other type
+                        // gets its event set with a null result and is never invoked.
+                        if (delegateType == typeof(VoidDelegate))
+                        {
+                            ((VoidDelegate)delegateInstance)();
+                            entry.Result = null;
+                        }
+                        else if (delegateType == typeof(DoubleDelegate))
+                        {
+                            entry.Result = ((DoubleDelegate)delegateInstance)();
+                        }
+                        else if (delegateType == typeof(StringDelegate))
+                        {
+                            entry.Result = ((StringDelegate)delegateInstance)();
+                        }
+                        else if (delegateType == typeof(DoubleArrayDelegate))
+                        {
+                            entry.Result = ((DoubleArrayDelegate)delegateInstance)();
+                        }
+                        else if (delegateType == typeof(StringArrayDelegate))
+                        {
+                            entry.Result = ((StringArrayDelegate)delegateInstance)();
+                        }
+                        else if (delegateType == typeof(IntDelegate))
+                        {
+                            entry.Result = ((IntDelegate)delegateInstance)();
+                        }
                     }
-                    else if (delegateType == typeof(DoubleDelegate))
+                    catch (Exception ex)
                     {
-                        entry.Result = ((DoubleDelegate)delegateInstance)();
+                        // Handed to the remoting thread, which throws it to the caller.
+                        entry.Exception = ex;
                     }
-                    else if (delegateType == typeof(StringDelegate))
-                    {
-                        entry.Result = ((StringDelegate)delegateInstance)();
-                    }
-                    else if (delegateType == typeof(DoubleArrayDelegate))
-                    {
-                        entry.Result = ((DoubleArrayDelegate)delegateInstance)();
-                    }
-                    else if (delegateType == typeof(StringArrayDelegate))
-                    {
-                        entry.Result = ((StringArrayDelegate)delegateInstance)();
-                    }
-                    else if (delegateType == typeof(IntDelegate))
-                    {
-                        entry.Result = ((IntDelegate)delegateInstance)();
-                    }
-                    // This releases the remoting thread waiting in RemotingInvoke. It is reached
-                    // only if the delegate returned normally.
+                    // This releases the remoting thread waiting in RemotingInvoke.
                     entry.Event.Set();
                 }
             }
@@ -1237,8 +1251,14 @@ namespace LORREVEX.Framework.Forms
             // file.
             string fileName = string.Format("{0}\\{1}_{2}_{3}.xml", dataPath, this.AssemblyTitle, Process.GetCurrentProcess().Id, DateTime.Now.ToString("yyyyMMdd_HHmmss"));
             StreamWriter streamWriter = new StreamWriter(fileName);
-            streamWriter.Write(setup);
-            streamWriter.Close();
+            try
+            {
+                streamWriter.Write(setup);
+            }
+            finally
+            {
+                streamWriter.Close();
+            }
         }
         #endregion
     }

@@ -75,28 +75,11 @@ namespace LORREVEX.Framework.Forms
 		}
 
 		/// <summary>
-		/// Runs the call on the main form's thread. The exception is caught there, as
-		/// MainForm.HandleRemotingInvokeList releases the waiting caller only after a call that
-		/// returned normally.
+		/// Runs the call on the main form's thread.
 		/// </summary>
 		static void Invoke(Action call)
 		{
-			Exception exception = null;
-			MainForm.RemotingInvoke(new VoidDelegate(() =>
-			{
-				try
-				{
-					call();
-				}
-				catch (Exception ex)
-				{
-					exception = ex;
-				}
-			}));
-			if (exception != null)
-			{
-				throw exception;
-			}
+			MainForm.RemotingInvoke(new VoidDelegate(call));
 		}
 	}
 }

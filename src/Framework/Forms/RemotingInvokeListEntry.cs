@@ -5,7 +5,7 @@ namespace LORREVEX.Framework.Forms
 {
 	/// <summary>
 	/// One call queued by MainForm.RemotingInvoke: the delegate to run on the window's thread, its
-	/// result, and the event set once it has run.
+	/// result or exception, and the event set once it has run.
 	/// </summary>
 	public class RemotingInvokeListEntry
 	{
@@ -18,6 +18,8 @@ namespace LORREVEX.Framework.Forms
 		public Delegate Delegate { get; private set; }
 
 		public object Result { get; set; }
+
+		public Exception Exception { get; set; }
 
 		public ManualResetEvent Event { get; private set; }
 	}

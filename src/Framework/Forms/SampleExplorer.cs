@@ -304,11 +304,10 @@ namespace LORREVEX.Framework.Forms
 			if (IsValidNode((NetNodeType)snode.NodeType, out imageIndexValue) == true)
 			{
 				string theName = ((NetNodeType)snode.NodeType) + " : " + snode.Name;
-				// The search starts at the root, so a name is unique across the whole tree, not
-				// just among siblings. The text includes the node type, so a field and a method
-				// with the same name both appear, but a second method with the same name is
-				// skipped.
-				if(IsNodeExist(explorer.Nodes, theName) == false)
+				// The search covers the parent's nodes, so members of different classes may share
+				// a name. The text includes the node type, so a field and a method with the same
+				// name both appear, but a second method with the same name is skipped.
+				if(IsNodeExist(nodes, theName) == false)
 				{
     				trNode = nodes.Add(snode.Name);
 					trNode.Text = theName;

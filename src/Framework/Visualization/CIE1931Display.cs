@@ -30,8 +30,8 @@ namespace LORREVEX.Framework.Visualization
 			// Gamma is the value given to the brightest channel of each pixel: 255 is full
 			// brightness, 128 about half.
 			gamma = 255;
-			AdjustImage();
 			InitializeComponent();
+			AdjustImage();
 		}
 		#endregion Constructor/Destructor
 
