@@ -134,20 +134,20 @@ namespace LORREVEX.Framework.Forms
                     {
                         if (typeof(Card).IsAssignableFrom(lorrevexForm.GetType()))
                         {
-                            Card c = (Card)lorrevexForm;
-                            if (c.CardParameter != null)
+                            Card card = (Card)lorrevexForm;
+                            if (card.CardParameter != null)
                             {
-                                string defaultCardName = c.CardParameter.DefaultName;
+                                string defaultCardName = card.CardParameter.DefaultName;
                                 if (defaultCardName != string.Empty)
                                 {
                                     foreach (LORREVEXForm lorrevexFormInList in this.LORREVEXForms)
                                     {
                                         if (typeof(Card).IsAssignableFrom(lorrevexFormInList.GetType()))
                                         {
-                                            Card c2 = (Card)lorrevexFormInList;
-                                            if (c2.CardParameter != null)
+                                            Card cardInList = (Card)lorrevexFormInList;
+                                            if (cardInList.CardParameter != null)
                                             {
-                                                string defaultCardNameInList = c2.CardParameter.DefaultName;
+                                                string defaultCardNameInList = cardInList.CardParameter.DefaultName;
                                                 if (defaultCardNameInList != string.Empty)
                                                 {
                                                     if (defaultCardName == defaultCardNameInList) throw new Exception("Duplicate default card name defined");
@@ -483,13 +483,13 @@ namespace LORREVEX.Framework.Forms
             }
 		}
 
-        protected virtual void UpdateOptions(bool wihtLayout)
+        protected virtual void UpdateOptions(bool withLayout)
         {
             // An index loop is used here, so forms added while this runs are also visited.
             // Removing a form during the loop would throw.
             for(int i = 0; i < this.LORREVEXForms.Count; i++)
             {
-                this.LORREVEXForms[i].UpdateOptions(wihtLayout);
+                this.LORREVEXForms[i].UpdateOptions(withLayout);
             }
         }
 
@@ -761,10 +761,10 @@ namespace LORREVEX.Framework.Forms
 				fileName = this.Program.DataPath + @"\" + fileName;
 				if (!File.Exists(fileName))
 				{
-					byte[] b = Decompress(buffer);
-					Stream sw = File.Create(fileName);
-					sw.Write(b, 0, b.GetLength(0));
-					sw.Close();
+					byte[] content = Decompress(buffer);
+					Stream fileStream = File.Create(fileName);
+					fileStream.Write(content, 0, content.GetLength(0));
+					fileStream.Close();
 				}
 			}
 			catch
@@ -781,9 +781,9 @@ namespace LORREVEX.Framework.Forms
                 string fileName = this.Program.DataPath + @"\" + AssemblyTitle + ".chm";
                 try
                 {
-                    Stream sw = File.Create(fileName);
-                    sw.Write(this.Program.Help, 0, this.Program.Help.GetLength(0));
-                    sw.Close();
+                    Stream fileStream = File.Create(fileName);
+                    fileStream.Write(this.Program.Help, 0, this.Program.Help.GetLength(0));
+                    fileStream.Close();
                 }
                 catch
                 {
@@ -971,18 +971,18 @@ namespace LORREVEX.Framework.Forms
 
         private void UpdateMenuMode()
         {
-            // e is true only outside remote test modes. Locking project changes also disables the
-            // setup, load, restore, presets and exit items, but not save.
-            bool e = this.TestMode == TestMode.None;
+            // isLocal is true only outside remote test modes. Locking project changes also disables
+            // the setup, load, restore, presets and exit items, but not save.
+            bool isLocal = this.TestMode == TestMode.None;
 
-            this.setupToolStripMenuItem.Enabled = this.lockProjectChangesAndExit ? false : e; 
-            this.localToolStripMenuItem.Checked = e;
-            this.saveToolStripMenuItem.Enabled = e;
-            this.loadToolStripMenuItem.Enabled = this.lockProjectChangesAndExit ? false : e; 
-            this.restoreToolStripMenuItem.Enabled = this.lockProjectChangesAndExit ? false : e; 
-            this.presetsToolStripMenuItem.Enabled = this.lockProjectChangesAndExit ? false : e; 
-            this.exitToolStripMenuItem.Enabled = this.lockProjectChangesAndExit ? false : e; 
-            this.localToolStripMenuItem.Enabled = !e;
+            this.setupToolStripMenuItem.Enabled = this.lockProjectChangesAndExit ? false : isLocal; 
+            this.localToolStripMenuItem.Checked = isLocal;
+            this.saveToolStripMenuItem.Enabled = isLocal;
+            this.loadToolStripMenuItem.Enabled = this.lockProjectChangesAndExit ? false : isLocal; 
+            this.restoreToolStripMenuItem.Enabled = this.lockProjectChangesAndExit ? false : isLocal; 
+            this.presetsToolStripMenuItem.Enabled = this.lockProjectChangesAndExit ? false : isLocal; 
+            this.exitToolStripMenuItem.Enabled = this.lockProjectChangesAndExit ? false : isLocal; 
+            this.localToolStripMenuItem.Enabled = !isLocal;
         }
 
 		private void RegisterComServerToolStripMenuItemClick(object sender, EventArgs e)

@@ -434,7 +434,7 @@ namespace LORREVEX.Framework.Forms
 			Process.GetCurrentProcess().PriorityClass = priority;
 		}
 
-		public virtual void UpdateTitle(string extention)
+		public virtual void UpdateTitle(string extension)
 		{
 			Text = Options.GeneralOptions.ApplicationTitle;
 
@@ -457,11 +457,11 @@ namespace LORREVEX.Framework.Forms
 					Text += "*";
 				}
 			}
-			if(extention!=null)
+			if(extension!=null)
 			{
-				if(extention != string.Empty)
+				if(extension != string.Empty)
 				{
-					Text += extention;
+					Text += extension;
 				}
 			}
 			notifyIcon.Text = (Text.Length < 64) ? Text : AssemblyTitle;
