@@ -504,7 +504,7 @@ namespace LORREVEX.Framework.Forms
 			{
 				LoadDockContent(dockContent);
 			}
-			InitializeMainformLayout();
+			InitializeMainFormLayout();
 			if(Program.IsEmbeddedTool)
 			{
 				Trace.Hide();
@@ -614,7 +614,7 @@ namespace LORREVEX.Framework.Forms
 			}
 		}
 
-		void InitializeMainformLayout()
+		void InitializeMainFormLayout()
 		{
 			MainFormLayout mainFormLayout = Options.MainFormLayout;
 			AdjustBounds(mainFormLayout);
