@@ -754,7 +754,7 @@ namespace LORREVEX.Framework.Forms
 				LogPath = Program.DataPath,
 				FileName = fileName
 			};
-			Logger.LogEvent = (LORREVEX.Framework.Logger.Logger.LogEventHandler)System.Delegate.Combine(Logger.LogEvent, new LORREVEX.Framework.Logger.Logger.LogEventHandler(OnLog));
+			Logger.LogEvent += OnLog;
 			
 			Logger.Log(Name, LogLevel.Info, fileName + " started");
 			AddDockForm(Logger.LogMonitor, loggerToolStripMenuItem);
