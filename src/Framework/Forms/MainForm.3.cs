@@ -553,10 +553,9 @@ namespace LORREVEX.Framework.Forms
 						string cardName = GetCardName(ref shortName);
 						foreach (LORREVEXForm lorrevexForm in LORREVEXForms)
 						{
-							LORREVEXForm lorrevexForm1 = lorrevexForm;
-							if (typeof(Card).IsAssignableFrom(lorrevexForm1.GetType()))
+							if (typeof(Card).IsAssignableFrom(lorrevexForm.GetType()))
 							{
-								Card card = (Card)lorrevexForm1;
+								Card card = (Card)lorrevexForm;
 								var cardParameter = card.CardParameter;
 								if (cardParameter != null)
 									if (cardName == string.Empty || cardParameter.CardName == cardName || cardParameter.DefaultName == cardName)
@@ -588,10 +587,9 @@ namespace LORREVEX.Framework.Forms
 						string cardName = GetCardName(ref shortName);
 						foreach (LORREVEXForm lorrevexForm in LORREVEXForms)
 						{
-							LORREVEXForm lorrevexForm1 = lorrevexForm;
-							if (typeof(Card).IsAssignableFrom(lorrevexForm1.GetType()))
+							if (typeof(Card).IsAssignableFrom(lorrevexForm.GetType()))
 							{
-								Card card = (Card)lorrevexForm1;
+								Card card = (Card)lorrevexForm;
 								var cardParameter = card.CardParameter;
 								if (cardParameter != null)
 									if (cardName == string.Empty || cardParameter.CardName == cardName || cardParameter.DefaultName == cardName)
@@ -618,10 +616,9 @@ namespace LORREVEX.Framework.Forms
 						string cardName = GetCardName(ref shortName);
 						foreach (LORREVEXForm lorrevexForm in LORREVEXForms)
 						{
-							LORREVEXForm lorrevexForm1 = lorrevexForm;
-							if (typeof(Card).IsAssignableFrom(lorrevexForm1.GetType()))
+							if (typeof(Card).IsAssignableFrom(lorrevexForm.GetType()))
 							{
-								Card card = (Card)lorrevexForm1;
+								Card card = (Card)lorrevexForm;
 								var cardParameter = card.CardParameter;
 								if (cardParameter != null)
 									if (cardName == string.Empty || cardParameter.CardName == cardName || cardParameter.DefaultName == cardName)
@@ -648,10 +645,9 @@ namespace LORREVEX.Framework.Forms
 						string cardName = GetCardName(ref shortName);
 						foreach (LORREVEXForm lorrevexForm in LORREVEXForms)
 						{
-							LORREVEXForm lorrevexForm1 = lorrevexForm;
-							if (typeof(Card).IsAssignableFrom(lorrevexForm1.GetType()))
+							if (typeof(Card).IsAssignableFrom(lorrevexForm.GetType()))
 							{
-								Card card = (Card)lorrevexForm1;
+								Card card = (Card)lorrevexForm;
 								var cardParameter = card.CardParameter;
 								if (cardParameter != null)
 									if (cardName == string.Empty || cardParameter.CardName == cardName || cardParameter.DefaultName == cardName)
@@ -679,10 +675,9 @@ namespace LORREVEX.Framework.Forms
 						string cardName = GetCardName(ref shortName);
 						foreach (LORREVEXForm lorrevexForm in LORREVEXForms)
 						{
-							LORREVEXForm lorrevexForm1 = lorrevexForm;
-							if (typeof(Card).IsAssignableFrom(lorrevexForm1.GetType()))
+							if (typeof(Card).IsAssignableFrom(lorrevexForm.GetType()))
 							{
-								Card card = (Card)lorrevexForm1;
+								Card card = (Card)lorrevexForm;
 								var cardParameter = card.CardParameter;
 								if (cardParameter != null)
 									if (cardName == string.Empty || cardParameter.CardName == cardName || cardParameter.DefaultName == cardName)
@@ -710,10 +705,9 @@ namespace LORREVEX.Framework.Forms
 						string cardName = GetCardName(ref shortName);
 						foreach (LORREVEXForm lorrevexForm in LORREVEXForms)
 						{
-							LORREVEXForm lorrevexForm1 = lorrevexForm;
-							if (typeof(Card).IsAssignableFrom(lorrevexForm1.GetType()))
+							if (typeof(Card).IsAssignableFrom(lorrevexForm.GetType()))
 							{
-								Card card = (Card)lorrevexForm1;
+								Card card = (Card)lorrevexForm;
 								var cardParameter = card.CardParameter;
 								if (cardParameter != null)
 									if (cardName == string.Empty || cardParameter.CardName == cardName || cardParameter.DefaultName == cardName)
@@ -741,10 +735,9 @@ namespace LORREVEX.Framework.Forms
 						string cardName = GetCardName(ref shortName);
 						foreach (LORREVEXForm lorrevexForm in LORREVEXForms)
 						{
-							LORREVEXForm lorrevexForm1 = lorrevexForm;
-							if (typeof(Card).IsAssignableFrom(lorrevexForm1.GetType()))
+							if (typeof(Card).IsAssignableFrom(lorrevexForm.GetType()))
 							{
-								Card card = (Card)lorrevexForm1;
+								Card card = (Card)lorrevexForm;
 								var cardParameter = card.CardParameter;
 								if (cardParameter != null)
 									if (cardName == string.Empty || cardParameter.CardName == cardName || cardParameter.DefaultName == cardName)
@@ -772,10 +765,9 @@ namespace LORREVEX.Framework.Forms
 						string cardName = GetCardName(ref shortName);
 						foreach (LORREVEXForm lorrevexForm in LORREVEXForms)
 						{
-							LORREVEXForm lorrevexForm1 = lorrevexForm;
-							if (typeof(Card).IsAssignableFrom(lorrevexForm1.GetType()))
+							if (typeof(Card).IsAssignableFrom(lorrevexForm.GetType()))
 							{
-								Card card = (Card)lorrevexForm1;
+								Card card = (Card)lorrevexForm;
 								var cardParameter = card.CardParameter;
 								if (cardParameter != null)
 									if (cardName == string.Empty || cardParameter.CardName == cardName || cardParameter.DefaultName == cardName)
