@@ -364,13 +364,13 @@ namespace LORREVEX.Framework.Forms
 		{
 			if (Logger.TraceVirtualInterface() && !disableTrace)
 			{
-				string tmp = string.Empty;
+				string streamValues = string.Empty;
 				// The trace is capped at 100 elements, and "..." marks any cut, so long streams do
 				// not flood the log. A null array throws here before the try block.
 				for (int i = 0; i < Math.Min(100, value.Length); i++)
-					tmp += value[i] + "; ";
-				if (value.Length > 100) tmp += "...";
-				VirtualInterface.AddLogLine(new[] { name, tmp }, Color.Green, traceInfo);
+					streamValues += value[i] + "; ";
+				if (value.Length > 100) streamValues += "...";
+				VirtualInterface.AddLogLine(new[] { name, streamValues }, Color.Green, traceInfo);
 			}
 
 			try
@@ -438,14 +438,14 @@ namespace LORREVEX.Framework.Forms
 		{
 			if (Logger.TraceVirtualInterface() && !disableTrace)
 			{
-				string tmp = string.Empty;
+				string streamValues = string.Empty;
 				for (int i = 0; i < Math.Min(100, value.Length); i++)
 					if (value[i].IndexOfAny(new[] { ';', ' ' }) >= 0)
-						tmp += "\"" + value[i] + "\"; ";
+						streamValues += "\"" + value[i] + "\"; ";
 					else
-						tmp += value[i] + "; ";
-				if (value.Length > 100) tmp += "...";
-				VirtualInterface.AddLogLine(new[] { name, tmp }, Color.Green, traceInfo);
+						streamValues += value[i] + "; ";
+				if (value.Length > 100) streamValues += "...";
+				VirtualInterface.AddLogLine(new[] { name, streamValues }, Color.Green, traceInfo);
 			}
 
 			try
@@ -1047,13 +1047,13 @@ namespace LORREVEX.Framework.Forms
 
 				if (Logger.TraceVirtualInterface() && !disableTrace)
 				{
-					string tmp = string.Empty;
+					string streamValues = string.Empty;
 					// If a handler returns a null array, ret.Length throws here and the failure is
 					// traced and rethrown.
 					for (int i = 0; i < Math.Min(100, ret.Length); i++)
-						tmp += ret[i] + "; ";
-					if (ret.Length > 100) tmp += "...";
-					VirtualInterface.AddLogLine(new[] { name, tmp }, Color.Blue, traceInfo);
+						streamValues += ret[i] + "; ";
+					if (ret.Length > 100) streamValues += "...";
+					VirtualInterface.AddLogLine(new[] { name, streamValues }, Color.Blue, traceInfo);
 				}
 
 				return ret;
