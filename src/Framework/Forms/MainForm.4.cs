@@ -1030,8 +1030,8 @@ namespace LORREVEX.Framework.Forms
                 // added entries, do nothing here.
                 if (item.Tag != null)
                 {
-                    string name = (string) item.Tag;
-                    LoadPresetFromString(name, string.Empty);
+                    string content = (string) item.Tag;
+                    LoadPresetFromString(content, string.Empty);
                 }
             }
             catch (Exception ex)
