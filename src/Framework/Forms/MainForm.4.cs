@@ -481,7 +481,7 @@ namespace LORREVEX.Framework.Forms
                 {
                     throw;
                 }
-                return (uint) 0;
+                return 0;
             }
         }
 
@@ -513,7 +513,7 @@ namespace LORREVEX.Framework.Forms
                 {
                     throw;
                 }
-                return (uint) 0;
+                return 0;
             }
         }
 
@@ -1580,14 +1580,12 @@ namespace LORREVEX.Framework.Forms
 
         public void HideWindow(string title)
         {
-            LORREVEXForm form;
             // "*" hides every form, dock form or not. A named title hides only matching dock
             // forms.
             if (title == "*")
             {
-                foreach (LORREVEXForm lorrevexForm in LORREVEXForms)
+                foreach (LORREVEXForm form in LORREVEXForms)
                 {
-                    form = lorrevexForm;
                     if (typeof (DockForm).IsAssignableFrom(form.GetType()))
                     {
                         ((DockForm) form).Hide();
@@ -1600,9 +1598,8 @@ namespace LORREVEX.Framework.Forms
             }
             else
             {
-                foreach (LORREVEXForm lorrevexForm in LORREVEXForms)
+                foreach (LORREVEXForm form in LORREVEXForms)
                 {
-                    form = lorrevexForm;
                     if (typeof (DockForm).IsAssignableFrom(form.GetType()))
                     {
                         if (((DockForm) form).GetPersistString() == title || form.Text == title)
