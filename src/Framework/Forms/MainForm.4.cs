@@ -42,29 +42,29 @@ namespace LORREVEX.Framework.Forms
                 else
                 {
                     #region GetStream
-                    int actualTm = 0;
-                    int otherTm = -1;
-                    string stored = name;
-                    // GetStored may replace stored with a different lookup key. From here on,
-                    // stored is used for every query while name is kept only for messages and the
+                    int counter = 0;
+                    int pos = -1;
+                    string shortName = name;
+                    // GetStored may replace shortName with a different lookup key. From here on,
+                    // shortName is used for every query while name is kept only for messages and the
                     // trace.
-                    bool isDataStored = GetStored(name, ref stored, "Stored");
+                    bool isDataStored = GetStored(name, ref shortName, "Stored");
                     // The first pass uses query=true. It only counts how many owners define the
                     // name; the value is fetched later in a second pass with query=false.
-                    int result = GetStream(stored, out value, true, isDataStored);
+                    int result = GetStream(shortName, out value, true, isDataStored);
                     // Cards are searched only when this form does not define the name itself. When
-                    // the form returns 1, the card loop is skipped, otherTm stays -1, and the form
+                    // the form returns 1, the card loop is skipped, pos stays -1, and the form
                     // is read directly.
                     if (result == 0)
                     {
-                        // GetCardName may strip a card prefix from stored by reference. An empty
+                        // GetCardName may strip a card prefix from shortName by reference. An empty
                         // card name means no prefix was given, and every card is searched.
-                        string cardName = GetCardName(ref stored);
+                        string cardName = GetCardName(ref shortName);
 
                         foreach (LORREVEXForm form in LORREVEXForms)
                         {
                             // LORREVEXForms can hold forms that are not cards, so the type test
-                            // guards the cast. actualTm still counts those forms so that it stays
+                            // guards the cast. counter still counts those forms so that it stays
                             // a valid index into LORREVEXForms.
                             if (typeof (Card).IsAssignableFrom(form.GetType()))
                             {
@@ -76,13 +76,13 @@ namespace LORREVEX.Framework.Forms
                                     if (cardName == string.Empty || card.CardParameter.CardName == cardName ||
                                         card.CardParameter.DefaultName == cardName)
                                     {
-                                        int res = card.GetStream(stored, out value, true, isDataStored);
+                                        int res = card.GetStream(shortName, out value, true, isDataStored);
                                         if (res > 0)
                                         {
                                             // Remembers the index of the card that answered, so
                                             // the second pass can read the value from that card
                                             // directly.
-                                            otherTm = actualTm;
+                                            pos = counter;
                                             result += res;
                                             // A sum above 1 means a second owner also claims the
                                             // name. The search stops at once instead of picking
@@ -96,7 +96,7 @@ namespace LORREVEX.Framework.Forms
                                     }
                                 }
                             }
-                            actualTm++;
+                            counter++;
                         }
                     }
                     if (result == 0)
@@ -104,20 +104,20 @@ namespace LORREVEX.Framework.Forms
                         throw new NameNotDefinedException(string.Format("Name \"{0}\" not defined", name));
                     }
 
-                    // otherTm still -1 means the form itself owns the name. Otherwise the cast is
+                    // pos still -1 means the form itself owns the name. Otherwise the cast is
                     // valid because the index was recorded only for a Card.
-                    if (otherTm == -1)
+                    if (pos == -1)
                     {
                         // The fetch pass must report exactly 1. Any other count, including a card
                         // that answered the query but not the fetch, is treated as a failure.
-                        if (GetStream(stored, out value, false, isDataStored) != 1)
+                        if (GetStream(shortName, out value, false, isDataStored) != 1)
                         {
                             throw new Exception(string.Format("Can't get stream \"{0}\"", name));
                         }
                     }
                     else
                     {
-                        if (((Card) LORREVEXForms[otherTm]).GetStream(stored, out value, false, isDataStored) != 1)
+                        if (((Card) LORREVEXForms[pos]).GetStream(shortName, out value, false, isDataStored) != 1)
                         {
                             throw new Exception(string.Format("Can't get stream \"{0}\"", name));
                         }
@@ -1026,7 +1026,7 @@ namespace LORREVEX.Framework.Forms
                     }
                 }
                 ToolStripMenuItem item = (ToolStripMenuItem) sender;
-                // Only items with a string Tag hold a preset name. Others, such as separators or
+                // Only items with a string Tag hold a preset's content. Others, such as separators or
                 // added entries, do nothing here.
                 if (item.Tag != null)
                 {
@@ -1240,22 +1240,22 @@ namespace LORREVEX.Framework.Forms
         private static string RemoveTag(string actualOptions, string tag)
         {
             tag += "\"";
-            bool flag = true;
-            while (flag)
+            bool searching = true;
+            while (searching)
             {
                 int start = actualOptions.IndexOf(tag);
                 if (start >= 0)
                 {
-                    int num2 = actualOptions.IndexOf("\"", start + tag.Length);
-                    if (num2 >= start + tag.Length)
+                    int end = actualOptions.IndexOf("\"", start + tag.Length);
+                    if (end >= start + tag.Length)
                     {
-                        actualOptions = actualOptions.Remove(start, (num2 - start) + 1);
+                        actualOptions = actualOptions.Remove(start, (end - start) + 1);
                         continue;
                     }
                 }
                 else
                 {
-                    flag = false;
+                    searching = false;
                 }
             }
             return actualOptions;
