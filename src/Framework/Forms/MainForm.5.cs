@@ -337,9 +337,8 @@ namespace LORREVEX.Framework.Forms
             {
                 this.TopMost = value;
             }
-            foreach (DockPane dockPane in this.dockPanel.Panes)
+            foreach (DockPane pane in this.dockPanel.Panes)
             {
-                DockPane pane = dockPane;
                 if (pane != null)
                 {
                     if (pane.IsFloat)
@@ -706,23 +705,23 @@ namespace LORREVEX.Framework.Forms
                 {
                     virtualInterfaceType |= VirtualInterfaceType.SetStringStream;
                 }
-                string value;
-                if (this.GetValue(name, out value, true, true) > 0)
+                string text;
+                if (this.GetValue(name, out text, true, true) > 0)
                 {
                     virtualInterfaceType |= VirtualInterfaceType.GetString;
                 }
-                double value2;
-                if (this.GetValue(name, out value2, true, true) > 0)
+                double value;
+                if (this.GetValue(name, out value, true, true) > 0)
                 {
                     virtualInterfaceType |= VirtualInterfaceType.GetValue;
                 }
-                double[] array;
-                if (this.GetStream(name, out array, true, true) > 0)
+                double[] values;
+                if (this.GetStream(name, out values, true, true) > 0)
                 {
                     virtualInterfaceType |= VirtualInterfaceType.GetStream;
                 }
-                string[] array2;
-                if (this.GetStream(name, out array2, true, true) > 0)
+                string[] texts;
+                if (this.GetStream(name, out texts, true, true) > 0)
                 {
                     virtualInterfaceType |= VirtualInterfaceType.GetStringStream;
                 }
@@ -972,9 +971,9 @@ namespace LORREVEX.Framework.Forms
         /// drain the queue, and blocks with no timeout until the entry is processed. The result is
         /// therefore always computed on the UI thread, and an exception thrown there is thrown here.
         /// </summary>
-        public object RemotingInvoke(Delegate methode)
+        public object RemotingInvoke(Delegate method)
         {
-            RemotingInvokeListEntry entry = new RemotingInvokeListEntry(methode);
+            RemotingInvokeListEntry entry = new RemotingInvokeListEntry(method);
             lock (this.remotingInvokeList)
             {
                 this.remotingInvokeList.Add(entry);
@@ -997,11 +996,10 @@ namespace LORREVEX.Framework.Forms
         /// </summary>
         public void HandleRemotingInvokeList()
         {
-            List<RemotingInvokeListEntry> obj;
             RemotingInvokeListEntry entry;
             do
             {
-                lock (obj = this.remotingInvokeList)
+                lock (this.remotingInvokeList)
                 {
                     if (this.remotingInvokeList.Count > 0)
                     {
