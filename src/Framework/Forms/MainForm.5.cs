@@ -572,7 +572,7 @@ namespace LORREVEX.Framework.Forms
             {
                 if ((lvl1Name.Level == 0) && (!lvl1Name.SpecialName))
                 {
-                    if (this.GetValidVirtualInterfaceNames(lvl1Name.Name, validNames))
+                    if (this.TryAddValidVirtualInterfaceName(lvl1Name.Name, validNames))
                     {
                         lvl1Name.Used = true;
                     }
@@ -584,7 +584,7 @@ namespace LORREVEX.Framework.Forms
                             if ((lvl2Name.Level == 1) && (!lvl2Name.SpecialName))
                             {
                                 var name2 = lvl1Name.Name + '.' + lvl2Name.Name;
-                                if (this.GetValidVirtualInterfaceNames(name2, validNames))
+                                if (this.TryAddValidVirtualInterfaceName(name2, validNames))
                                 {
                                     lvl1Name.Used = true;
                                     lvl2Name.Used = true;
@@ -596,7 +596,7 @@ namespace LORREVEX.Framework.Forms
                                         if ((lvl3Name.Level == 2) && (!lvl3Name.SpecialName))
                                         {
                                             var name3 = name2 + '.' + lvl3Name.Name;
-                                            if (this.GetValidVirtualInterfaceNames(name3, validNames))
+                                            if (this.TryAddValidVirtualInterfaceName(name3, validNames))
                                             {
                                                 lvl1Name.Used = true;
                                                 lvl2Name.Used = true;
@@ -608,7 +608,7 @@ namespace LORREVEX.Framework.Forms
                                                 {
                                                     if ((lvl4Name.Level == 3) && (!lvl4Name.SpecialName))
                                                     {
-                                                        if (this.GetValidVirtualInterfaceNames(name3 + '.' + lvl4Name.Name, validNames))
+                                                        if (this.TryAddValidVirtualInterfaceName(name3 + '.' + lvl4Name.Name, validNames))
                                                         {
                                                             lvl1Name.Used = true;
                                                             lvl2Name.Used = true;
@@ -633,7 +633,7 @@ namespace LORREVEX.Framework.Forms
             {
                 if (lvlName.SpecialName)
                 {
-                    if (this.GetValidVirtualInterfaceNames(lvlName.Name, validNames))
+                    if (this.TryAddValidVirtualInterfaceName(lvlName.Name, validNames))
                     {
                         lvlName.Used = true;
                     }
@@ -667,7 +667,7 @@ namespace LORREVEX.Framework.Forms
             return returnValue;
         }
 
-        private bool GetValidVirtualInterfaceNames(string name, List<ValidVirtualInterfaceName> validNames)
+        private bool TryAddValidVirtualInterfaceName(string name, List<ValidVirtualInterfaceName> validNames)
         {
             bool returnValue = false;
             VirtualInterfaceType virtualInterfaceType = this.GetVirtualInterfaceType(name);
