@@ -981,7 +981,7 @@ namespace LORREVEX.Framework.Forms
             // BeginInvoke is used rather than Invoke so the call cannot deadlock against a UI
             // thread that is itself blocked in Wait. Wait drains the same queue while it polls.
             this.BeginInvoke(new VoidDelegate(this.HandleRemotingInvokeList));
-            entry.Event.WaitOne(-1, false);
+            entry.Event.WaitOne(Timeout.Infinite, false);
             if (entry.Exception != null)
             {
                 throw entry.Exception;
