@@ -28,12 +28,12 @@ namespace LORREVEX.Framework.Forms
 
 		void OnLog(LogLevel logLevel, string message)
 		{
-			if ((int)logLevel >= (int)LogLevel.Error)
+			if (logLevel >= LogLevel.Error)
 			{
 				light.BackColor = Color.Red;
 				light.Text = "Error";
 			}
-			else if ((int)logLevel >= (int)LogLevel.Warning && light.BackColor != Color.Red)
+			else if (logLevel >= LogLevel.Warning && light.BackColor != Color.Red)
 			{
 				light.BackColor = Color.Yellow;
 				light.Text = "Warning";
