@@ -75,38 +75,38 @@ namespace LORREVEX.Framework.Forms
 			BeforeRefresh(list, explorer.Nodes);
 		}
 
-		private void AfterRefresh(ArrayList list, TreeNodeCollection nodes, ref TreeNode selNode, ref TreeNode tNode)
+		private void AfterRefresh(ArrayList list, TreeNodeCollection nodes, ref TreeNode selectedTreeNode, ref TreeNode topTreeNode)
 		{
 			foreach (TreeNode node in nodes)
 			{
 				string key = node.FullPath;
 				
 				// The first node in depth-first order with a matching path wins.
-				if (selNode == null && key == selectedNode)
-					selNode = node;
+				if (selectedTreeNode == null && key == selectedNode)
+					selectedTreeNode = node;
 
-				if (tNode == null && key == topNode)
-					tNode = node;
+				if (topTreeNode == null && key == topNode)
+					topTreeNode = node;
 				
 				// IndexOf is a linear search of the saved paths for every node in the tree.
 				if (node.Nodes.Count > 0 && list.IndexOf(key) >= 0)
 					node.Expand();
 				
-				AfterRefresh(list, node.Nodes, ref selNode, ref tNode);
+				AfterRefresh(list, node.Nodes, ref selectedTreeNode, ref topTreeNode);
 			}
 		}
 
 		private void AfterRefresh(ArrayList list)
 		{
-			TreeNode topNode = null;
-			TreeNode selNode = null;
+			TreeNode topTreeNode = null;
+			TreeNode selectedTreeNode = null;
 
-			AfterRefresh(list, explorer.Nodes, ref selNode, ref topNode);
+			AfterRefresh(list, explorer.Nodes, ref selectedTreeNode, ref topTreeNode);
 			
-			if (selNode != null)
-				explorer.SelectedNode = selNode;
-			if (topNode != null)
-				topNode.EnsureVisible();
+			if (selectedTreeNode != null)
+				explorer.SelectedNode = selectedTreeNode;
+			if (topTreeNode != null)
+				topTreeNode.EnsureVisible();
 		}
 
 		/// <summary>
@@ -303,14 +303,14 @@ namespace LORREVEX.Framework.Forms
 			// Add only valid nodes and prevent duplicates.
 			if (IsValidNode((NetNodeType)snode.NodeType, out imageIndexValue) == true)
 			{
-				string theName = ((NetNodeType)snode.NodeType) + " : " + snode.Name;
+				string nodeText = ((NetNodeType)snode.NodeType) + " : " + snode.Name;
 				// The search covers the parent's nodes, so members of different classes may share
 				// a name. The text includes the node type, so a field and a method with the same
 				// name both appear, but a second method with the same name is skipped.
-				if(IsNodeExist(nodes, theName) == false)
+				if(IsNodeExist(nodes, nodeText) == false)
 				{
     				trNode = nodes.Add(snode.Name);
-					trNode.Text = theName;
+					trNode.Text = nodeText;
 					// Kinds above CNameSpaceImage always get a colour block (private, or +10 when
 					// no modifier is found). Unit, namespace and using nodes are shifted only if
 					// they carry a modifier.
@@ -327,11 +327,11 @@ namespace LORREVEX.Framework.Forms
 			// and process nodes inside, not all nodes folder nodes as they are nested.
 			if (snode.ChildList != null)
 			{
-				foreach (ISyntaxNode nn in snode.ChildList)
+				foreach (ISyntaxNode childNode in snode.ChildList)
 				{
 					// When a node is skipped as invalid or duplicate, its children attach to the
 					// current parent instead of being lost.
-					BuildNode((trNode != null ? trNode.Nodes : nodes), nn);
+					BuildNode((trNode != null ? trNode.Nodes : nodes), childNode);
 				}
 			}
 		}
