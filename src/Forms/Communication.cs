@@ -64,7 +64,7 @@ namespace LORREVEX.Forms
           openPortActive = true;
           try
           {
-            ReadFirmewareVersion();
+            ReadFirmwareVersion();
           }
           finally 
           {
@@ -79,7 +79,7 @@ namespace LORREVEX.Forms
     /// The next four are joined without spaces ("USB3.0HUB8"). The words must be separated by
     /// single spaces, because a run of spaces yields empty parts and shifts the words.
     /// </summary>
-    private void ReadFirmewareVersion()
+    private void ReadFirmwareVersion()
     {
       string response = PortWrite( TraceLevel.Normal, String.Empty, "RV", "Read firmeware version", 0, String.Empty );
       string[] versionParts = response.Split( ' ' );

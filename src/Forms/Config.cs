@@ -224,7 +224,7 @@ namespace LORREVEX.Forms
 		/// Tries Read once more after 100 ms; a second failure propagates to the caller.
 		/// configLoaded is set only when a read succeeds.
 		/// </summary>
-		void Read2()
+		void ReadWithRetry()
 		{
 			try
 			{
@@ -337,7 +337,7 @@ namespace LORREVEX.Forms
 		{
 			try
 			{
-				Store2();
+				StoreWithRetry();
 			}
 			catch (Exception ex)
 			{
@@ -350,7 +350,7 @@ namespace LORREVEX.Forms
 		/// Retries the full Store sequence once after 100 ms, so commands already accepted on the
 		/// first pass are sent again.
 		/// </summary>
-		void Store2()
+		void StoreWithRetry()
 		{
 			try
 			{
@@ -481,7 +481,7 @@ namespace LORREVEX.Forms
 			{
 				try
 				{
-					Read2();
+					ReadWithRetry();
 				}
 				catch (Exception ex)
 				{
@@ -506,7 +506,7 @@ namespace LORREVEX.Forms
 					this.configLoaded = true;
 					try
 					{
-						Read2();
+						ReadWithRetry();
 					}
 					catch (Exception ex)
 					{
