@@ -84,9 +84,9 @@ namespace LORREVEX.Forms
         lockStandByButton.Click += LockStandByButtonToolStripMenuItemOnClick;
         // Tag carries this hub's Communication, so one handler serves the menu items of every hub.
         lockStandByButton.Tag = communication[ i ];
-        ToolStripMenuItem unlockStandButton = ( ToolStripMenuItem ) subWindowsToolStripMenuItem.DropDownItems.Add( "Unlock standby button" );
-        unlockStandButton.Click += UnlockStandByButtonToolStripMenuItemOnClick;
-        unlockStandButton.Tag = communication[ i ];
+        ToolStripMenuItem unlockStandByButton = ( ToolStripMenuItem ) subWindowsToolStripMenuItem.DropDownItems.Add( "Unlock standby button" );
+        unlockStandByButton.Click += UnlockStandByButtonToolStripMenuItemOnClick;
+        unlockStandByButton.Tag = communication[ i ];
       }
     }
 

@@ -219,20 +219,20 @@ namespace LORREVEX.Forms
                     // Bit i is set when port i is on, e.g. ports at indices 0 and 2 on give 5 and
                     // the command "M05". An overloaded port reads as on, so it stays on in the
                     // mask.
-                    int value = 0;
+                    int muxPorts = 0;
                     // set port
                     for (int i = 0; i < 8; i++)
                     {
                         int mask = 1 << i;
                         if (digitalIoControls[i].OutputState)
                         {
-                            value |= mask;
+                            muxPorts |= mask;
                         }
                     }
 
                     communication.Clear();
                     string response = communication.PortWrite(
-                        TraceLevel.Normal, "", "M" + value.ToString("X2"),
+                        TraceLevel.Normal, "", "M" + muxPorts.ToString("X2"),
                         "Set mux", 0, "");
                     // Any reply other than exactly "ok" counts as a failure.
                     if (response != "ok")
@@ -367,7 +367,7 @@ namespace LORREVEX.Forms
             string response = communication.PortWrite(
                 traceLevel, "", "RM", "Read mux", 0, "");
 
-            int value = Convert.ToInt32(response, 16);
+            int muxPorts = Convert.ToInt32(response, 16);
 
             for (int i = 0; i < 8; i++)
             {
@@ -376,7 +376,7 @@ namespace LORREVEX.Forms
                 int mask = 1 << i;
 
                 // read port status
-                bool status = (value & mask) == mask;
+                bool status = (muxPorts & mask) == mask;
 
                 // write values
                 DigitalIoControlEx control = digitalIoControls[i];
@@ -395,7 +395,7 @@ namespace LORREVEX.Forms
 
             // Both replies are parsed before any control changes, so a non-hex reply makes
             // Convert.ToInt32 throw and leaves all ports as they were.
-            int value = Convert.ToInt32(response, 16);
+            int muxPorts = Convert.ToInt32(response, 16);
 
             // read mux overload port
             response = communication.PortWrite(
@@ -413,7 +413,7 @@ namespace LORREVEX.Forms
                 int mask = 1 << i;
 
                 // read port status
-                if ((value & mask) == mask)
+                if ((muxPorts & mask) == mask)
                     muxStatus = USBMuxStatus.On;
 
                 // Checked after the on bit so overload wins, even when the port's on bit is clear.
