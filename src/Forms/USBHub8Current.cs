@@ -174,8 +174,7 @@ namespace LORREVEX.Forms
     /// </summary>
     private void UpdateStatusAction(TraceLevel traceLevel)
     {
-      var usbType = communication.USBHubDeviceType;
-      switch(usbType)
+      switch(communication.USBHubDeviceType)
       {
         case USBHubDeviceType.USB3:
           UpdateStatusAction3(traceLevel);
