@@ -29,7 +29,7 @@ namespace LORREVEX.Options
 
     #region Members
 
-    private USBHub8LineOptions[] uSBHub8LineOptions;
+    private USBHub8LineOptions[] usbHub8LineOptions;
 
     private int count;
 
@@ -49,8 +49,8 @@ namespace LORREVEX.Options
     /// </summary>
     public USBHub8LineOptions[] USBHub8LineOptions
     {
-      get { return uSBHub8LineOptions; }
-      set { uSBHub8LineOptions = value; }
+      get { return usbHub8LineOptions; }
+      set { usbHub8LineOptions = value; }
     }
 
     /// <summary>

@@ -448,10 +448,10 @@ namespace LORREVEX.Options
 
         private void SetTreeNodeTitle()
         {
-            String text = titleTextBox.Text;
+            String title = titleTextBox.Text;
             // An empty title falls back to InstanceName so the node never shows blank; a title of
             // only spaces is shown as typed.
-            TreeNode.Text = (text != String.Empty) ? text : InstanceName;
+            TreeNode.Text = (title != String.Empty) ? title : InstanceName;
         }
         #endregion Private Methods
 
