@@ -47,7 +47,7 @@ namespace LORREVEX.Options
          try
          {
             // Room for 30 lines; the configured line count must not exceed this.
-            usbHub8OptionsControls = new USBHub8OptionsControl[30];
+            usbHub8OptionsControls = new USBHub8OptionsControl[USBHub8LinesOptions.MaxCount];
 
             // insert global instrument options control
             usbHub8GlobalOptionsControlBase =
