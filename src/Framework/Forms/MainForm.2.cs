@@ -695,10 +695,10 @@ namespace LORREVEX.Framework.Forms
                 // Each runtime assembly is stored gzip-compressed as a resource and written to
                 // DataPath only when it is missing there. A file that already exists is never
                 // overwritten.
-                TryCreateFileFromRessource("FastReport.Bars.dll", LORREVEX.RunTime.RunTimeResource.FastReport_Bars);
-                TryCreateFileFromRessource("FastReport.Editor.dll", LORREVEX.RunTime.RunTimeResource.FastReport_Editor);
-                TryCreateFileFromRessource("FastReport.dll", LORREVEX.RunTime.RunTimeResource.FastReport);
-                TryCreateFileFromRessource("System.Windows.Forms.DataVisualization.dll", LORREVEX.RunTime.RunTimeResource.System_Windows_Forms_DataVisualization);
+                TryCreateFileFromResource("FastReport.Bars.dll", LORREVEX.RunTime.RunTimeResource.FastReport_Bars);
+                TryCreateFileFromResource("FastReport.Editor.dll", LORREVEX.RunTime.RunTimeResource.FastReport_Editor);
+                TryCreateFileFromResource("FastReport.dll", LORREVEX.RunTime.RunTimeResource.FastReport);
+                TryCreateFileFromResource("System.Windows.Forms.DataVisualization.dll", LORREVEX.RunTime.RunTimeResource.System_Windows_Forms_DataVisualization);
 			}
 			catch (Exception ex)
 			{
@@ -754,7 +754,7 @@ namespace LORREVEX.Framework.Forms
 		/// Every error, such as missing rights or a locked file, is swallowed. The caller cannot
 		/// tell whether the file was written.
 		/// </summary>
-		protected void TryCreateFileFromRessource(string fileName, byte[] buffer)
+		protected void TryCreateFileFromResource(string fileName, byte[] buffer)
 		{
 			try
 			{

@@ -1648,7 +1648,7 @@ namespace LORREVEX.Framework.Forms
                 Hide();
                 // Floating dock windows are separate top-level forms and would stay visible after
                 // the main form hides.
-                HideAllFlotingWindows();
+                HideAllFloatingWindows();
                 // On Mono a change of ShowInTaskbar recreates the window, which leaves it on
                 // screen and empties the dock panel; a hidden window is out of the task bar anyway.
                 if (!Win32Helper.IsRunningOnMono)

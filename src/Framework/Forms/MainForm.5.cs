@@ -960,7 +960,7 @@ namespace LORREVEX.Framework.Forms
         public VirtualInterfaceType GetInterfaceType(string toolMonitor, string name)
         {
             this.InitClientChannel();
-            GetInterfaceTypeRemoteDlegate getInterfaceTypeRemote = new GetInterfaceTypeRemoteDlegate(MainForm.GetInterfaceTypeRemote);
+            GetInterfaceTypeRemoteDelegate getInterfaceTypeRemote = new GetInterfaceTypeRemoteDelegate(MainForm.GetInterfaceTypeRemote);
             IAsyncResult asyncResult = getInterfaceTypeRemote.BeginInvoke(toolMonitor, name, null, null);
             this.Wait(asyncResult);
             return (VirtualInterfaceType)getInterfaceTypeRemote.EndInvoke(asyncResult);

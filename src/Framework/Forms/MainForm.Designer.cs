@@ -31,7 +31,7 @@ namespace LORREVEX.Framework.Forms
 		delegate string GetStringValueRemoteDelegate(string toolMonitor, string name);
 		delegate double[] GetStreamRemoteDelegate(string toolMonitor, string name);
 		delegate string[] GetStringStreamRemoteDelegate(string toolMonitor, string name);
-		delegate int GetInterfaceTypeRemoteDlegate(string toolMonitor, string name);
+		delegate int GetInterfaceTypeRemoteDelegate(string toolMonitor, string name);
 
 		#endregion
 

@@ -195,7 +195,7 @@ namespace LORREVEX.Framework.Forms
 		#endregion
 
 		#region Public methods
-		public void HideAllFlotingWindows()
+		public void HideAllFloatingWindows()
 		{
 			for(int i = 0; i < LORREVEXForms.Count; i++)
 			{
