@@ -99,8 +99,8 @@ namespace LORREVEX.Forms
       this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
       this.ClientSize = new System.Drawing.Size(540, 421);
       this.Controls.Add(this.lorrevexTablePanel);
-      this.Name = "USBHub8Mux";
-      this.VisibleChanged += new System.EventHandler(this.USBHub8MuxVisibleChanged);
+      this.Name = "USBHub8Current";
+      this.VisibleChanged += new System.EventHandler(this.USBHub8CurrentVisibleChanged);
       this.contextMenuStrip.ResumeLayout(false);
       this.ResumeLayout(false);
 

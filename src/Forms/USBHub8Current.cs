@@ -209,7 +209,7 @@ namespace LORREVEX.Forms
     /// <summary>
     /// Reads at once when the window is shown, instead of waiting for the next tick.
     /// </summary>
-    private void USBHub8MuxVisibleChanged(object sender, EventArgs e)
+    private void USBHub8CurrentVisibleChanged(object sender, EventArgs e)
     {
       try
       {

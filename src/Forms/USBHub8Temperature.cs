@@ -214,7 +214,7 @@ namespace LORREVEX.Forms
 			}
 		}
 
-		void USBHub8MuxVisibleChanged(object sender, EventArgs e)
+		void USBHub8TemperatureVisibleChanged(object sender, EventArgs e)
 		{
 			try
 			{
@@ -321,8 +321,8 @@ namespace LORREVEX.Forms
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.ClientSize = new System.Drawing.Size(540, 421);
 			this.Controls.Add(this.lorrevexTablePanel);
-			this.Name = "USBHub8Mux";
-			this.VisibleChanged += new System.EventHandler(this.USBHub8MuxVisibleChanged);
+			this.Name = "USBHub8Temperature";
+			this.VisibleChanged += new System.EventHandler(this.USBHub8TemperatureVisibleChanged);
 			this.contextMenuStrip.ResumeLayout(false);
 			this.ResumeLayout(false);
 
