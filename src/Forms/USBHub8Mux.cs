@@ -8,10 +8,6 @@ using LORREVEX.Framework.Options;
 using LORREVEX.Framework.Visualization;
 using LORREVEX.Options;
 using LORREVEX.Properties;
-using Int32=System.Int32;
-using String=System.String;
-using Exception=System.Exception;
-using EventHandler=System.EventHandler;
 
 namespace LORREVEX.Forms
 {

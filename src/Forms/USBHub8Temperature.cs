@@ -1,16 +1,12 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using LORREVEX.Forms;
 using LORREVEX.Framework.Controls;
 using LORREVEX.Framework.Forms;
 using LORREVEX.Framework.Logger;
 using LORREVEX.Framework.Options;
 using LORREVEX.Framework.Visualization;
 using LORREVEX.Options;
-using Int32=System.Int32;
-using Double=System.Double;
-using String=System.String;
 
 namespace LORREVEX.Forms
 {

@@ -11,9 +11,6 @@ namespace LORREVEX.Framework.Forms
     using LORREVEX.Framework.Logger;
     using LORREVEX.Framework.Options;
     using WeifenLuo.WinFormsUI.Docking;
-    using Console=System.Console;
-    using Exception=System.Exception;
-    using TraceBoxMessage=LORREVEX.Framework.Controls.TraceBoxMessage;
 
     public partial class MainForm : LORREVEXForm
     {
