@@ -44,8 +44,7 @@ namespace LORREVEX.Tests
             using (USBHub8MainForm mainForm = TestProgram.Start())
             {
                 List<string> logged = new List<string>();
-                mainForm.Logger.LogEvent = (LORREVEX.Framework.Logger.Logger.LogEventHandler)Delegate.Combine(mainForm.Logger.LogEvent,
-                    new LORREVEX.Framework.Logger.Logger.LogEventHandler((level, message) => { if (level == LogLevel.Error) logged.Add(message); }));
+                mainForm.Logger.LogEvent += (level, message) => { if (level == LogLevel.Error) logged.Add(message); };
 
                 // Line 3 lacks its value.
                 Editor(mainForm).Text = "public class S : USBHub8Script\n{\n\tint i = ;\n}\n";

@@ -23,7 +23,7 @@ namespace LORREVEX.Framework.Forms
 			light.BackColor = Color.LimeGreen;
 			light.Text = "OK";
 			Controls.Add(light);
-			logger.LogEvent = (LORREVEX.Framework.Logger.Logger.LogEventHandler)Delegate.Combine(logger.LogEvent, new LORREVEX.Framework.Logger.Logger.LogEventHandler(OnLog));
+			logger.LogEvent += OnLog;
 		}
 
 		void OnLog(LogLevel logLevel, string message)
