@@ -92,8 +92,7 @@ namespace LORREVEX.Framework.Options
     public static MessageTableConfigEntry ParseConfigEntry(string value)
     {
       // Trimming is used only for the empty check; the untrimmed value goes on to NameValueList.
-      string s = value.Trim();
-      if (s == string.Empty)
+      if (value.Trim() == string.Empty)
       {
         throw new Exception("Empty config entry");
       }
@@ -102,8 +101,7 @@ namespace LORREVEX.Framework.Options
       try
       {
         NameValueList nameValueList = new NameValueList(value, ';');
-        MessageTableConfigEntry messageTableConfigEntry = MessageTableConfigEntry.ParseConfigEntry(nameValueList);
-        return messageTableConfigEntry;
+        return MessageTableConfigEntry.ParseConfigEntry(nameValueList);
       }
       catch (Exception ex)
       {
@@ -257,19 +255,19 @@ namespace LORREVEX.Framework.Options
         {
           // Start and Len are decimal and are not checked against each other or against any
           // message size.
-          int s;
+          int start;
           try
           {
-            s = Convert.ToInt32(startByte);
+            start = Convert.ToInt32(startByte);
           }
           catch (Exception ex)
           {
             throw new Exception("Error convert start byte; " + ex.Message);
           }
-          int l;
+          int length;
           try
           {
-            l = Convert.ToInt32(len);
+            length = Convert.ToInt32(len);
           }
           catch (Exception ex)
           {
@@ -277,29 +275,29 @@ namespace LORREVEX.Framework.Options
           }
           // Signal entries are returned without a parent; Direction, Channel, Type and Data are
           // ignored for signals.
-          return new MessageTableConfigEntry(message, signal, MessageTableConfigEntrySignalType.Bytes, s, l, signalFormatBase, signed);
+          return new MessageTableConfigEntry(message, signal, MessageTableConfigEntrySignalType.Bytes, start, length, signalFormatBase, signed);
         }
         else
         {
-          int s;
+          int start;
           try
           {
-            s = Convert.ToInt32(startBit);
+            start = Convert.ToInt32(startBit);
           }
           catch (Exception ex)
           {
             throw new Exception("Error convert start bit; " + ex.Message);
           }
-          int l;
+          int length;
           try
           {
-            l = Convert.ToInt32(len);
+            length = Convert.ToInt32(len);
           }
           catch (Exception ex)
           {
             throw new Exception("Error convert len; " + ex.Message);
           }
-          return new MessageTableConfigEntry(message, signal, MessageTableConfigEntrySignalType.Bits, s, l, signalFormatBase, signed);
+          return new MessageTableConfigEntry(message, signal, MessageTableConfigEntrySignalType.Bits, start, length, signalFormatBase, signed);
         }
       }
       else
@@ -314,11 +312,11 @@ namespace LORREVEX.Framework.Options
           // Data holds hex bytes split on single spaces; empty pieces from repeated spaces are
           // skipped, so "01  FF" gives two bytes.
           string[] parts = data.Split(' ');
-          foreach (string i in parts)
+          foreach (string part in parts)
           {
-            if (i != string.Empty)
+            if (part != string.Empty)
             {
-              bytes.Add(Convert.ToByte(i, 16));
+              bytes.Add(Convert.ToByte(part, 16));
             }
           }
         }
@@ -328,12 +326,12 @@ namespace LORREVEX.Framework.Options
         }
         // Len is decimal and must equal the byte count; e.g. "len=2; data=01 FF" passes. A
         // non-numeric len throws here without the "Error convert" prefix.
-        int l = Convert.ToInt32(len);
-        if (bytes.Count != l)
+        int length = Convert.ToInt32(len);
+        if (bytes.Count != length)
         {
           throw new Exception("Invalid data len");
         }
-        return new MessageTableConfigEntry(direction, channel, message, type, id, l, bytes.ToArray());
+        return new MessageTableConfigEntry(direction, channel, message, type, id, length, bytes.ToArray());
       }
     }
     // ----------------------------------------
