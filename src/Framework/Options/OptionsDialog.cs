@@ -8,7 +8,7 @@ namespace LORREVEX.Framework.Options
 {
 	public class OptionsDialog : LORREVEXForm
 	{
-		private readonly GerneralOptionsControl gerneralOptionsControl = new GerneralOptionsControl();
+		private readonly GerneralOptionsControl generalOptionsControl = new GerneralOptionsControl();
 		private readonly LoggerOptionsControl loggerOptionsControl = new LoggerOptionsControl();
 		private readonly RemotingOptionsControl remotingOptionsControl;
 		private readonly ScriptOptionsControl scriptOptionsControl = new ScriptOptionsControl();
@@ -34,7 +34,7 @@ namespace LORREVEX.Framework.Options
 			InitializeComponent();
 			CancelButton = optionsBaseControl.CancelButton;
 			AcceptButton = optionsBaseControl.OkButton;
-			optionsBaseControl.AddOptionsControl(gerneralOptionsControl);
+			optionsBaseControl.AddOptionsControl(generalOptionsControl);
 			optionsBaseControl.AddOptionsControl(loggerOptionsControl);
 			optionsBaseControl.AddOptionsControl(scriptOptionsControl);
 			optionsBaseControl.AddOptionsControl(visualizationOptionsControl);
@@ -58,7 +58,7 @@ namespace LORREVEX.Framework.Options
 			InitializeComponent();
 			CancelButton = optionsBaseControl.CancelButton;
 			AcceptButton = optionsBaseControl.OkButton;
-			optionsBaseControl.AddOptionsControl(gerneralOptionsControl);
+			optionsBaseControl.AddOptionsControl(generalOptionsControl);
 			optionsBaseControl.AddOptionsControl(loggerOptionsControl);
 			optionsBaseControl.AddOptionsControl(scriptOptionsControl);
 			optionsBaseControl.AddOptionsControl(visualizationOptionsControl);
