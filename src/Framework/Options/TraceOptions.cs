@@ -33,7 +33,7 @@ namespace LORREVEX.Framework.Options
         /// Must equal MaxTraceLinesDefault. XmlSerializer does not write a value equal to
         /// DefaultValue and leaves it to the constructor.
         /// </summary>
-        [DefaultValue(2000)]
+        [DefaultValue(MaxTraceLinesDefault)]
         public int MaxTraceLines
         {
             get { return this.maxTraceLines; }
