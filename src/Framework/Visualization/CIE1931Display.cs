@@ -143,17 +143,17 @@ namespace LORREVEX.Framework.Visualization
 
 			// The bitmap covers the client area minus the border on both sides. If that leaves no
 			// positive size, the previous image is kept.
-			float boder = 2 * BoarderSpace;
-			int editHeight = Convert.ToInt32(ClientRectangle.Width - boder);
-			int editWidth = Convert.ToInt32(ClientRectangle.Height - boder);
+			float border = 2 * BoarderSpace;
+			int imageWidth = Convert.ToInt32(ClientRectangle.Width - border);
+			int imageHeight = Convert.ToInt32(ClientRectangle.Height - border);
 
-			if (editHeight > 0 && editWidth > 0)
+			if (imageWidth > 0 && imageHeight > 0)
 			{
-				Bitmap bitMap = new Bitmap (editHeight, editWidth, PixelFormat.Format32bppArgb);
+				Bitmap bitmap = new Bitmap (imageWidth, imageHeight, PixelFormat.Format32bppArgb);
 
-				for (int x = 0; x < editHeight; x++)
+				for (int x = 0; x < imageWidth; x++)
 				{
-					for (int y = 0; y < editWidth; y++)
+					for (int y = 0; y < imageHeight; y++)
 					{
 						Color pixelColor;
 						try
@@ -162,8 +162,8 @@ namespace LORREVEX.Framework.Visualization
 							// 0, XMax 0.8 and 400 columns give x=200 → 40. Row 0 gives YMax*100
 							// and the last row gives YMin*100. valueZ makes the three values sum
 							// to 100.
-							double valueX = XMin*100 + (((double)x / editHeight)	* (100 * (XMax - XMin)));
-							double valueY = YMin*100 + (((double)(100 - (100 * ((double)y / editWidth)))) * (YMax - YMin));				
+							double valueX = XMin*100 + (((double)x / imageWidth)	* (100 * (XMax - XMin)));
+							double valueY = YMin*100 + (((double)(100 - (100 * ((double)y / imageHeight)))) * (YMax - YMin));				
 							double valueZ = 100 - (valueX + valueY);
 
 							int[] rgb = ConvertXyztoRGB(new double[] {valueX, valueY, valueZ}, colorMatrix);
@@ -174,37 +174,37 @@ namespace LORREVEX.Framework.Visualization
 							rgb[2] = Math.Max(0, Math.Min(255, rgb[2]));
 
 							// For example, (255,128,0) with gamma 128 becomes (128,64,0). If all
-							// three channels are 0, val is 0; any exception from that division
+							// three channels are 0, brightest is 0; any exception from that division
 							// lands in the catch, which paints the pixel black.
-							double val = Math.Max(Math.Max(rgb[0], rgb[1]), rgb[2]);
-							pixelColor = Color.FromArgb(255, (int) ((((double) rgb[0])/val) * gamma), (int) ((((double) rgb[1])/val) * gamma), (int) ((((double) rgb[2])/val) * gamma));
+							double brightest = Math.Max(Math.Max(rgb[0], rgb[1]), rgb[2]);
+							pixelColor = Color.FromArgb(255, (int) ((rgb[0] / brightest) * gamma), (int) ((rgb[1] / brightest) * gamma), (int) ((rgb[2] / brightest) * gamma));
 						}
 						catch (Exception)
 						{
 							pixelColor = Color.Black;
 						}
-						bitMap.SetPixel(x, y, pixelColor);
+						bitmap.SetPixel(x, y, pixelColor);
 					}
 				}
-				base.Image = bitMap;
+				base.Image = bitmap;
 			}
 		}
 
 		private static int[] ConvertXyztoRGB(double[] xyz, double[] matrix)
 		{
-			double[] rgb = new double[3];
+			double[] scaledXyz = new double[3];
 			double[] factor = new double[3];
 			int[] returnValues = new int[3];
 			for(int y = 0; y < 3; y++)
 			{
-				rgb[y] = xyz[y] / 100;
+				scaledXyz[y] = xyz[y] / 100;
 			}
 
 			for (int y = 0; y < 3; y++)
 			{
 				// Channel y is row y of the matrix times xyz/100, scaled to 0..255. The result can
 				// fall outside that range, which is why the caller clamps it.
-				factor[y] = rgb[0] * matrix[y * 3] + rgb[1] * matrix[1 + y * 3] + rgb[2] * matrix[2 + y * 3] * 1;
+				factor[y] = scaledXyz[0] * matrix[y * 3] + scaledXyz[1] * matrix[1 + y * 3] + scaledXyz[2] * matrix[2 + y * 3] * 1;
 				returnValues[y] = Convert.ToInt32(factor[y] * 255);
 			}
 
