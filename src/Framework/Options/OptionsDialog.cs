@@ -8,7 +8,7 @@ namespace LORREVEX.Framework.Options
 {
 	public class OptionsDialog : LORREVEXForm
 	{
-		private readonly GerneralOptionsControl generalOptionsControl = new GerneralOptionsControl();
+		private readonly GeneralOptionsControl generalOptionsControl = new GeneralOptionsControl();
 		private readonly LoggerOptionsControl loggerOptionsControl = new LoggerOptionsControl();
 		private readonly RemotingOptionsControl remotingOptionsControl;
 		private readonly ScriptOptionsControl scriptOptionsControl = new ScriptOptionsControl();

@@ -6,14 +6,14 @@ namespace LORREVEX.Framework.Options
 	/// <summary>
 	/// Options page for the application title and the process priority (GeneralOptions).
 	/// </summary>
-	public class GerneralOptionsControl : OptionsControl
+	public class GeneralOptionsControl : OptionsControl
 	{
 		private Label titleLabel;
 		private TextBox titleTextBox;
 		private Label priorityLabel;
 		private ComboBox priorityComboBox;
 
-		public GerneralOptionsControl()
+		public GeneralOptionsControl()
 		{
 			InitializeComponent();
 		}
@@ -59,14 +59,14 @@ namespace LORREVEX.Framework.Options
 			priorityComboBox.TabIndex = 1;
 			priorityComboBox.Tag = "SelectedIndex:GeneralOptions.PriorityIndex";
 			// 
-			// GerneralOptionsControl
+			// GeneralOptionsControl
 			// 
 			Controls.Add(titleLabel);
 			Controls.Add(titleTextBox);
 			Controls.Add(priorityLabel);
 			Controls.Add(priorityComboBox);
 			Hint = "Setup application title and process priority";
-			Name = "GerneralOptionsControl";
+			Name = "GeneralOptionsControl";
 			Size = new Size(320, 60);
 			Title = "General";
 			ResumeLayout(false);
